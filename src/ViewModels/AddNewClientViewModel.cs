@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Realms;
 using Acr.UserDialogs;
-using JalneTix.Behaviors;
 using JalneTix.Interfaces;
 using JalneTix.Validation;
 using Plugin.Connectivity;

@@ -1,4 +1,3 @@
-using JalneTix.Behaviors;
 using JalneTix.Interfaces;
 using JalneTix.Models;
 using JalneTix.Validation;

@@ -1,7 +1,6 @@
 using Acr.UserDialogs;
 using JalneTix.Interfaces;
 using JalneTix.Models;
-using JalneTix.Views.Templates;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
 using Plugin.Media;

@@ -257,8 +257,6 @@ namespace JalneTix.ViewModels
 
                     var realmDB = Realm.GetInstance();
 
-                    List<UserLogin> Userdetail = realmDB.All<UserLogin>().ToList();
-
                     if (OTP == OTPFinal)
                     {
                         realmDB.Write(() =>
@@ -266,6 +264,7 @@ namespace JalneTix.ViewModels
                             realmDB.Add<UserLogin>(thisUser, false);
                         });
 
+                        List<UserLogin> Userdetail = realmDB.All<UserLogin>().ToList();
 
                         string Url;
 

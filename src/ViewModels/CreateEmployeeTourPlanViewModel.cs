@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using JalneTix.Behaviors;
 using JalneTix.Interfaces;
 using JalneTix.Models;
 using JalneTix.Validation;

@@ -1,7 +1,5 @@
 using JalneTix.Controls;
 using JalneTix.Converter;
-using JalneTix.Helpers;
-using JalneTix.Model;
 using Realms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

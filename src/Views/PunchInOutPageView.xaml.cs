@@ -1,5 +1,4 @@
 using Realms;
-using JalneTix.ViewModels.Attendance;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

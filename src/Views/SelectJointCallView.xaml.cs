@@ -1,4 +1,3 @@
-using JalneTix.Helpers.Extensions;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

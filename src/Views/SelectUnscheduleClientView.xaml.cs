@@ -1,6 +1,5 @@
 using JalneTix.Models;
 using JalneTix.ViewModels;
-using JalneTix.ViewModels.VisitTransactionModule;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

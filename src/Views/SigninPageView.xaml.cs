@@ -1,6 +1,3 @@
-using BL.UI;
-using JalneTix.Extensions;
-using JalneTix.Helpers;
 using JalneTix.Models;
 using JalneTix.ViewModels;
 using Xamarin.Forms;

@@ -1,0 +1,7 @@
+namespace JalneTix.Models
+{
+    public class callOutcomes
+    {
+        public string OutcomeName { get; set; }
+    }
+}

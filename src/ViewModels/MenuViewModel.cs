@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Input;
+using JalneTix.Interfaces;
+using JalneTix.Models;
+using Realms;
+using Xamarin.Forms;
+
+namespace JalneTix.ViewModels
+{
+    /// <summary>
+    /// The side menu: Home, Attendance with today's record, and Logout.
+    /// </summary>
+    public class MenuViewModel : ViewModelBase
+    {
+        INavigationService _navigationservice;
+        IGenericRepository _genericRepository;
+
+        public List<HomeList> MenuItems { get; } = new List<HomeList>
+        {
+            new HomeList { Id = 1, Name = "Home" },
+            new HomeList { Id = 2, Name = "Attendance" },
+            new HomeList { Id = 3, Name = "Logout" }
+        };
+
+        public ICommand MenuTappedCommand => new Command<HomeList>(MenuTapped);
+
+        public MenuViewModel(INavigationService navigationService, IGenericRepository genericRepository) : base(navigationService)
+        {
+            _navigationservice = navigationService;
+            _genericRepository = genericRepository;
+        }
+
+        /// <summary>
+        /// Attendance opens the punch page with today's record, or with none so that it punches in.
+        /// </summary>
+        public async void MenuTapped(HomeList item)
+        {
+            if (item.Id == 1)
+            {
+                await _navigationservice.NavigateToAsync<MainViewModel>();
+            }
+            else if (item.Id == 2)
+            {
+                var myUser = Realm.GetInstance().All<UserLogin>().FirstOrDefault();
+                string uri = "https://welritec-api.example/api/Attendance/isSignIn?Userid=" + myUser.EmployeeId;
+                var today = await _genericRepository.GetListAsyncList<Attendance>(uri);
+                await _navigationservice.NavigateToAsync<PunchInOutPageViewModel>(today.FirstOrDefault());
+            }
+            else if (item.Id == 3)
+            {
+                await _navigationservice.NavigateToAsync<SignOutPageViewModel>();
+            }
+        }
+    }
+}

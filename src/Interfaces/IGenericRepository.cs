@@ -22,6 +22,11 @@ namespace JalneTix.Interfaces
         Task<T> PutAsyncSingle<T>(T data, string uri);
 
         /// <summary>
+        /// Returns the reply text.
+        /// </summary>
+        Task<string> DeleteAsync(string uri);
+
+        /// <summary>
         /// Sends the whole list in one request and returns the reply text.
         /// </summary>
         Task<string> PutTourPlanAsync<T>(ObservableCollection<T> data, string uri);

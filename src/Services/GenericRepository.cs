@@ -62,6 +62,13 @@ namespace JalneTix.Services
             return JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync());
         }
 
+        public async Task<string> DeleteAsync(string uri)
+        {
+            var response = await httpClient.DeleteAsync(Rebase(uri));
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadAsStringAsync();
+        }
+
         public async Task<string> PutTourPlanAsync<T>(ObservableCollection<T> data, string uri)
         {
             var response = await httpClient.PostAsync(Rebase(uri), Json(data));

@@ -193,7 +193,11 @@ namespace JalneTix.ViewModels
             // City selection requires an employee first; when validation fails the rule's message
             // shows instead of navigating.
             if (ValidateEmployee())
+            {
+                // The city list opens this screen again from the plan, so the picked date goes with it.
+                MyEmployeeTourplan.Date = Dates.ToString("dd/MM/yyyy", provider);
                 _navigationservice.NavigateToAsync<SelectCityViewModel>(MyEmployeeTourplan);
+            }
         }
 
         public ICommand EmployeeFocusedCommand => new Command(EmployeeFocused);

@@ -1,16 +1,114 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Acr.UserDialogs;
 using JalneTix.Interfaces;
+using JalneTix.Models;
+using Plugin.Connectivity;
+using Realms;
+using Xamarin.Forms;
 
 namespace JalneTix.ViewModels
 {
+    /// <summary>
+    /// The current user's travel allowance claims. A manager (level not "0" and Pic not "1", as in
+    /// ReportViewModel) also gets the button that opens the team's claims. No page adds or opens a
+    /// claim, so the list tap and + stay unbound.
+    /// </summary>
     public class AllReportViewModel : ViewModelBase
     {
         INavigationService _navigationservice;
         IGenericRepository _genericRepository;
 
+        ObservableCollection<TravelAllowance> _Items = new ObservableCollection<TravelAllowance>();
+        public ObservableCollection<TravelAllowance> Items
+        {
+            get { return _Items; }
+            set
+            {
+                _Items = value;
+                RaisePropertyChanged(() => Items);
+            }
+        }
+
+        bool _MainListIsVisible = false;
+        public bool MainListIsVisible
+        {
+            get { return _MainListIsVisible; }
+            set
+            {
+                _MainListIsVisible = value;
+                RaisePropertyChanged(() => MainListIsVisible);
+            }
+        }
+
+        bool _AddTPStackIsVisible = false;
+        public bool AddTPStackIsVisible
+        {
+            get { return _AddTPStackIsVisible; }
+            set
+            {
+                _AddTPStackIsVisible = value;
+                RaisePropertyChanged(() => AddTPStackIsVisible);
+            }
+        }
+
+        bool _IsALVisible = false;
+        public bool IsALVisible
+        {
+            get { return _IsALVisible; }
+            set
+            {
+                _IsALVisible = value;
+                RaisePropertyChanged(() => IsALVisible);
+            }
+        }
+
+        public ICommand ApproveAllowanceButtonCmnd => new Command(async () => await _navigationservice.NavigateToAsync<AllowanceToApproveViewModel>());
+
         public AllReportViewModel(INavigationService navigationService, IGenericRepository genericRepository) : base(navigationService)
         {
             _navigationservice = navigationService;
             _genericRepository = genericRepository;
+        }
+
+        public async Task getData()
+        {
+            var realmDB = Realm.GetInstance();
+            var myUser = realmDB.All<UserLogin>().FirstOrDefault();
+
+            IsALVisible = (myUser.level != "0") && (myUser.Pic != "1");
+
+            if (CrossConnectivity.Current.IsConnected)
+            {
+                try
+                {
+                    UserDialogs.Instance.ShowLoading("Fetching Travel Allowance, Please Wait", MaskType.Black);
+                    string uri = "https://welritec-api.example/api/TravelAllowances/ByUserId?userId=" + myUser.EmployeeId;
+                    var result = await _genericRepository.GetAsyncList<TravelAllowance>(uri);
+                    UserDialogs.Instance.HideLoading();
+
+                    Items = result;
+                    MainListIsVisible = result.Count != 0;
+                    AddTPStackIsVisible = result.Count == 0;
+                }
+                catch (Exception)
+                {
+                    UserDialogs.Instance.HideLoading();
+                    UserDialogs.Instance.Alert("Something went wrong, Please check you have an active internet connection.Then try again.", "Alert", "Ok");
+                }
+            }
+            else
+            {
+                UserDialogs.Instance.Alert("Something went wrong, Please check you have an active internet connection.Then try again.", "Alert", "Ok");
+            }
+        }
+
+        public override async Task InitializeAsync(object data)
+        {
+            await getData();
         }
     }
 }

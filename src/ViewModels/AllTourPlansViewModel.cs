@@ -23,6 +23,11 @@ namespace JalneTix.ViewModels
         IGenericRepository _genericRepository;
 
         /// <summary>
+        /// Whose plans are shown: the signed-in user here, a team member in EditTourPlansViewModel.
+        /// </summary>
+        protected int PlansUserId;
+
+        /// <summary>
         /// The first day of the month shown.
         /// </summary>
         DateTime SelectedMonth = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
@@ -85,7 +90,7 @@ namespace JalneTix.ViewModels
             await getData();
         });
 
-        public ICommand ItemAddCommand => new Command(async () =>
+        public virtual ICommand ItemAddCommand => new Command(async () =>
         {
             await _navigationservice.NavigateToAsync<CreateTourPlanViewModel>();
         });
@@ -157,14 +162,16 @@ namespace JalneTix.ViewModels
         /// </summary>
         public async Task getData()
         {
+            if (PlansUserId == 0)
+                return;
+
             if (CrossConnectivity.Current.IsConnected)
             {
-                var user = Realm.GetInstance().All<UserLogin>().FirstOrDefault();
                 string monthName = SelectedMonth.ToString("MMMM yyyy", CultureInfo.InvariantCulture);
                 try
                 {
                     UserDialogs.Instance.ShowLoading("Fetching Tour Plans of " + monthName + ", Please Wait", MaskType.Black);
-                    string url = "https://welritec-api.example/api/TourPlan/ByUserIdMonth?id=" + user.EmployeeId + "&month=" + SelectedMonth.Month + "&year=" + SelectedMonth.Year;
+                    string url = "https://welritec-api.example/api/TourPlan/ByUserIdMonth?id=" + PlansUserId + "&month=" + SelectedMonth.Month + "&year=" + SelectedMonth.Year;
                     var tourPlans = await _genericRepository.GetAsyncList<TourPlan>(url);
                     UserDialogs.Instance.HideLoading();
 
@@ -196,6 +203,7 @@ namespace JalneTix.ViewModels
 
         public override async Task InitializeAsync(object data)
         {
+            PlansUserId = Realm.GetInstance().All<UserLogin>().FirstOrDefault().EmployeeId;
             await getData();
         }
         #endregion

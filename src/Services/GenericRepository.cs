@@ -28,11 +28,9 @@ namespace JalneTix.Services
             return new ObservableCollection<T>(await GetListAsyncList<T>(uri));
         }
 
-        public async Task<List<T>> GetListAsyncList<T>(string uri)
+        public Task<List<T>> GetListAsyncList<T>(string uri)
         {
-            var response = await httpClient.GetAsync(Rebase(uri));
-            response.EnsureSuccessStatusCode();
-            return JsonConvert.DeserializeObject<List<T>>(await response.Content.ReadAsStringAsync());
+            return GetAsync<List<T>>(uri);
         }
 
         public async Task<T> GetAsync<T>(string uri)

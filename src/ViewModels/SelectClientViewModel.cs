@@ -240,8 +240,6 @@ namespace JalneTix.ViewModels
                         var clients = await _genericRepository.GetListAsyncList<EmployeeClients>(url);
                         UserDialogs.Instance.HideLoading();
                         EmployeeClientListAll = clients.Where(x => x.CityId == employeePlan.CityId).ToList();
-                        foreach (var client in EmployeeClientListAll)
-                            client.CheckedIsVisible = false;
                         ClientList = EmployeeClientListAll;
                         ShowList(EmployeeClientListAll.Count);
                     }

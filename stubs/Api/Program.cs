@@ -226,7 +226,12 @@ namespace Api
                     return Results.BadRequest();
                 lock (s.Sync)
                     foreach (var plan in plans)
-                        s.Insert("TourPlans", (JsonObject)plan.DeepClone());
+                    {
+                        // A new plan is not visited yet, whatever it says: a posted call marks it IsVerified.
+                        var stored = (JsonObject)plan.DeepClone();
+                        stored["IsVerified"] = false;
+                        s.Insert("TourPlans", stored);
+                    }
                 return Results.Text("Added", "text/plain");
             });
             api.MapDelete("/TourPlan/{id}", (string id) =>

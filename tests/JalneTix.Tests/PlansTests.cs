@@ -22,6 +22,8 @@ namespace JalneTix.Tests
             run.Tap("Select Client");
             Assert.Contains("[Alert] Alert: Please select city first.", run.Alerts());
             run.Tap("[entry]");
+            run.Type("Search Here", "mum");
+            Assert.DoesNotContain("Pune", run.Screen);
             run.Tap("Mumbai");
             Assert.Contains(date, run.Screen);
             run.Tap("Select Client");
@@ -149,6 +151,7 @@ namespace JalneTix.Tests
                 var plans = new GenericRepository().GetListAsyncList<TourPlan>(Api + "TourPlan/ByUserIdMonth?id=101&month=" + month.Month + "&year=" + month.Year).Result;
                 Assert.Equal(Day(3), plans.Single().Date);
                 Assert.Equal(3, plans.Single().ClientId);
+                Assert.False(plans.Single().IsVerified);
             }
         }
     }

@@ -52,7 +52,7 @@ namespace JalneTix.Tests
                 Assert.Equal(Day(3), call.NextCall);
                 var later = DateTime.Today.AddDays(3);
                 var next = api.GetListAsyncList<TourPlan>(Api + "TourPlan/ByUserIdMonth?id=101&month=" + later.Month + "&year=" + later.Year).Result;
-                Assert.Contains(next, p => p.Date == Day(3) && p.ClientId == 1);
+                Assert.Contains(next, p => p.Date == Day(3) && p.ClientId == 1 && !p.IsVerified);
             }
         }
 

@@ -14,7 +14,8 @@ namespace JalneTix.ViewModels
 {
     /// <summary>
     /// The travel allowance claims of the manager's team. Approving or rejecting a pending claim
-    /// stores IsApproved "yes" / "no" with the manager and the date, and sets the shown Status text
+    /// stores IsApproved "yes" / "no" (an approved claim's whole TotalAllowance as ApprovedAllowance)
+    /// with the manager and the date, and sets the shown Status text
     /// to match ("Approved" / "Rejected"), then reloads the list. No page adds or opens a claim, so
     /// the list tap and + stay unbound.
     /// </summary>
@@ -75,6 +76,7 @@ namespace JalneTix.ViewModels
             DateTime dt = DateTime.Today;
 
             item.IsApproved = isApproved;
+            item.ApprovedAllowance = isApproved == "yes" ? item.TotalAllowance : 0;
             item.Status = item.IsAppRovedText;
             item.ApprovedBy = myUser.EmployeeId.ToString();
             item.ApprovedOn = dt.Day.ToString("00") + '/' + dt.Month.ToString("00") + '/' + dt.Year.ToString();

@@ -14,8 +14,8 @@ namespace JalneTix.ViewModels
 {
     /// <summary>
     /// Leave application form. Opened from home with the tapped HomeList item and from Leave
-    /// Reports with nothing; the data is not used. The reason typed in the editor is sent as both
-    /// Reasons and Description, and a new leave is pending (IsApproved "").
+    /// Reports with nothing; the data is not used. The reason typed in the editor is sent as
+    /// Reasons, the applicant's name as Description, and a new leave is pending (IsApproved "").
     /// </summary>
     public class ApplyLeaveViewModel : ViewModelBase
     {
@@ -135,7 +135,7 @@ namespace JalneTix.ViewModels
             leave.DOT = DateString(Date2);
             leave.TypeOfLeave = selectedOutcome.Type;
             leave.Reasons = Description;
-            leave.Description = Description;
+            leave.Description = myUser.UserName;
             leave.IsApproved = "";
             leave.ApprovedBy = "";
             leave.ApprovedOn = "";

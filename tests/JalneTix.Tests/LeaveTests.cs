@@ -88,6 +88,7 @@ namespace JalneTix.Tests
                 Assert.Equal("Sick", leave.TypeOfLeave);
                 Assert.Equal(Day(5), leave.DOF);
                 Assert.Equal("Pending", leave.IsAppRovedText);
+                Assert.Equal(("Fever", "Ravi Kumar"), (leave.Reasons, leave.Description));
             }
         }
 
@@ -111,6 +112,7 @@ namespace JalneTix.Tests
                 Assert.Contains("No Record Found", run.Screen);
                 run.Tap("Approve Leave");
                 Assert.IsType<LeavesToApprovedViewModel>(run.Host.BindingContext);
+                Assert.Contains("Ravi Kumar", run.Screen);
                 run.Tap("Accept");
                 Assert.Contains("Approved", run.Screen);
                 Assert.DoesNotContain("Accept", run.Screen);
@@ -141,6 +143,7 @@ namespace JalneTix.Tests
 
                 var claims = new GenericRepository().GetListAsyncList<TravelAllowance>(Api + "TravelAllowances/ByReportingTo?id=102").Result;
                 Assert.Equal(new[] { "no", "yes", "yes" }, claims.OrderBy(c => c.Id).Select(c => c.IsApproved));
+                Assert.Equal(new[] { 0, 2000, 3100 }, claims.OrderBy(c => c.Id).Select(c => c.ApprovedAllowance));
                 SignOut(run);
 
                 run.SignIn("9000000001");

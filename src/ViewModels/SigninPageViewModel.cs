@@ -97,7 +97,9 @@ namespace JalneTix.ViewModels
             try
             {
                 UserDialogs.Instance.ShowLoading("Loading, Please Wait", MaskType.Clear);
-                var user = await _genericRepository.GetAsync<UserLogin>("https://welritec-api.example/api/UserLogins/ByMobile?mobile=" + Uri.EscapeDataString(Username.Trim()));
+                var organisation = Realm.GetInstance().All<Organisation>().FirstOrDefault();
+                var user = await _genericRepository.GetAsync<UserLogin>("https://welritec-api.example/api/UserLogins/ByMobile?mobile=" + Uri.EscapeDataString(Username.Trim())
+                    + (organisation == null ? "" : "&organisationId=" + organisation.Id));
                 UserDialogs.Instance.HideLoading();
                 if (user.EmployeeId == 0)
                 {

@@ -270,9 +270,11 @@ namespace Api
             api.MapGet("/UserLogins/ByMobile", (HttpRequest r) =>
             {
                 var mobile = (r.Query["mobile"].ToString() ?? "").Trim();
+                var orgId = QInt(r, "organisationId"); // 0 (none sent): any organisation
                 lock (s.Sync)
                 {
-                    var user = s.Table("UserLogins").FirstOrDefault(u => mobile != "" && (Store.Str(u, "PhoneNo") ?? "").Trim() == mobile);
+                    var user = s.Table("UserLogins").FirstOrDefault(u => mobile != "" && (Store.Str(u, "PhoneNo") ?? "").Trim() == mobile
+                        && (orgId == 0 || Store.Int(u, "OrganisationId") == orgId));
                     if (user is null)
                         return Json(new JsonObject(Store.NodeOptions) { ["EmployeeId"] = 0 });
                     var otp = Random.Shared.Next(1000, 10000).ToString(CultureInfo.InvariantCulture);

@@ -34,6 +34,13 @@ namespace JalneTix.Tests
                 run.Tap("redo64.png");
                 Assert.Contains("Welritec Pharma", run.Screen);
                 Assert.Equal("Welritec Pharma", Realm.GetInstance().All<Organisation>().Single().Name);
+
+                run.Answers.Enqueue("SAH02");
+                run.Tap("redo64.png");
+                run.Type("Registered Mobile Number", "9000000001");
+                run.Tap("SIGN IN");
+                Assert.Contains("[Alert] Alert: This mobile number is not registered.", run.Alerts());
+                Assert.Equal("Sahyadri Healthcare", Realm.GetInstance().All<Organisation>().Single().Name);
             }
         }
 

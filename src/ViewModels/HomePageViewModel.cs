@@ -530,7 +530,8 @@ namespace JalneTix.ViewModels
 		/// <summary>
 		/// Loads the home screen. Both punch buttons start enabled, meaning not punched in, and are
 		/// narrowed once attendance arrives. If a stored notification has a known type, this
-		/// navigates to its page and loads nothing else. If its type is unknown, data comes from
+		/// removes it, so that it redirects once, navigates to its page and loads nothing else.
+		/// If its type is unknown, data comes from
 		/// the server alone. With no notification, the local attendance cache is used.
 		/// </summary>
 		public async Task getData()
@@ -568,18 +569,22 @@ namespace JalneTix.ViewModels
 
 						if (noti.Type == "LeaveApplied")
 						{
+							realmDB.Write(() => realmDB.Remove(noti));
 							await _navigationservice.NavigateToAsync<LeavesToApprovedViewModel>();
 						}
 						else if (noti.Type == "LeaveStatus")
 						{
+							realmDB.Write(() => realmDB.Remove(noti));
 							await _navigationservice.NavigateToAsync<ApprovedLeavesViewModel>();
 						}
 						else if (noti.Type == "TAApplied")
 						{
+							realmDB.Write(() => realmDB.Remove(noti));
 							await _navigationservice.NavigateToAsync<AllowanceToApproveViewModel>();
 						}
 						else if (noti.Type == "TAStatus")
 						{
+							realmDB.Write(() => realmDB.Remove(noti));
 							await _navigationservice.NavigateToAsync<AllReportViewModel>();
 						}
 						else

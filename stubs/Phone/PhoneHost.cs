@@ -3,6 +3,7 @@
 //   N          tap control N (button, list row, tappable label, switch, toolbar item; an entry gets focus)
 //   N text     type into entry N, pick item N of a picker (text or 1-based index), set date N (dd/MM/yyyy)
 //   menu       show the master page     back   the back button     q   quit     (empty)  refresh
+//   notify TYPE  a push notification of that type arrives and is tapped: the row is stored, the app opens again
 // After each command it runs the app's work until idle and prints the screen.
 using System.Globalization;
 using JalneTix.Constants;
@@ -13,7 +14,7 @@ namespace Phone;
 
 public sealed class PhoneHost : IDisposable
 {
-    private const string Help = "commands: N (tap/focus) | N text (type, pick, date dd/MM/yyyy) | menu | back | q";
+    private const string Help = "commands: N (tap/focus) | N text (type, pick, date dd/MM/yyyy) | menu | back | notify TYPE | q";
     private readonly Func<string?> _readLine;
     private WebApplication? _server;
     private bool _showMaster;
@@ -111,7 +112,7 @@ public sealed class PhoneHost : IDisposable
             Quit = true;
             return screen.Text;
         }
-        if (command is not ("" or "menu" or "back") && !(int.TryParse(head, out var n) && n >= 1 && n <= screen.Items.Count))
+        if (command is not ("" or "menu" or "back") && head != "notify" && !(int.TryParse(head, out var n) && n >= 1 && n <= screen.Items.Count))
         {
             Out.WriteLine(int.TryParse(head, out _) ? $"[host] no {head} on this screen" : Help);
             return screen.Text;
@@ -131,6 +132,8 @@ public sealed class PhoneHost : IDisposable
                 if (App?.MainPage?.SendBackButtonPressed() != true)
                     Out.WriteLine("[back] nothing to go back to");
             }
+            else if (head == "notify")
+                Notify(rest);
             else if (command != "")
                 Act(screen.Items[int.Parse(head) - 1], rest);
         });
@@ -160,6 +163,14 @@ public sealed class PhoneHost : IDisposable
         if (EchoInput)
             Out.WriteLine(line ?? "");
         return line;
+    }
+
+    /// <summary>The platform's push handler stores the notification; a tap on it opens the app again.</summary>
+    private void Notify(string? type)
+    {
+        var realm = Realms.Realm.GetInstance();
+        realm.Write(() => realm.Add(new JalneTix.Models.Notifications { Type = type }));
+        App = new JalneTix.App();
     }
 
     private void Act(ScreenItem item, string? text)

@@ -164,16 +164,11 @@ namespace JalneTix.Tests
                 run.SignIn("9000000002");
                 foreach (var (type, page) in new[] { ("LeaveApplied", typeof(LeavesToApprovedViewModel)), ("LeaveStatus", typeof(ApprovedLeavesViewModel)), ("TAApplied", typeof(AllowanceToApproveViewModel)), ("TAStatus", typeof(AllReportViewModel)) })
                 {
-                    var realm = Realm.GetInstance();
-                    realm.Write(() =>
-                    {
-                        foreach (var old in realm.All<Notifications>().ToList())
-                            realm.Remove(old);
-                        realm.Add(new Notifications { Type = type });
-                    });
+                    run.Host.Do("notify " + type);
+                    Assert.IsType(page, run.Host.BindingContext);
                     run.Host.Do("menu");
                     run.Tap("Home");
-                    Assert.IsType(page, run.Host.BindingContext);
+                    Assert.Contains("SCHEDULE", run.Screen);
                 }
             }
         }

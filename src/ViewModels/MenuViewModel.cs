@@ -4,13 +4,14 @@ using System.Linq;
 using System.Windows.Input;
 using JalneTix.Interfaces;
 using JalneTix.Models;
+using JalneTix.Views;
 using Realms;
 using Xamarin.Forms;
 
 namespace JalneTix.ViewModels
 {
     /// <summary>
-    /// The side menu: Home, Attendance with today's record, and Logout.
+    /// The side menu: Home, Attendance with today's record, About and Logout.
     /// </summary>
     public class MenuViewModel : ViewModelBase
     {
@@ -21,6 +22,7 @@ namespace JalneTix.ViewModels
         {
             new HomeList { Id = 1, Name = "Home" },
             new HomeList { Id = 2, Name = "Attendance" },
+            new HomeList { Id = 4, Name = "About" },
             new HomeList { Id = 3, Name = "Logout" }
         };
 
@@ -47,6 +49,13 @@ namespace JalneTix.ViewModels
                 string uri = "https://welritec-api.example/api/Attendance/isSignIn?Userid=" + myUser.EmployeeId;
                 var today = await _genericRepository.GetListAsyncList<Attendance>(uri);
                 await _navigationservice.NavigateToAsync<PunchInOutPageViewModel>(today.FirstOrDefault());
+            }
+            else if (item.Id == 4)
+            {
+                // AboutView binds its own AboutViewModel, which is no ViewModelBase for the navigation service.
+                var master = (MasterDetailPage)Application.Current.MainPage;
+                master.IsPresented = false;
+                await master.Detail.Navigation.PushAsync(new AboutView());
             }
             else if (item.Id == 3)
             {

@@ -174,11 +174,15 @@ namespace JalneTix.Tests
         }
 
         [Fact]
-        public void AboutHandsItsAddressToThePlatform()
+        public void AboutFromTheMenuHandsItsAddressToThePlatform()
         {
             using (var run = new PhoneRun())
             {
-                run.Host.OnLoop(() => new AboutViewModel().OpenWebCommand.Execute(null));
+                run.SignIn("9000000001");
+                run.Host.Do("menu");
+                run.Tap("About");
+                Assert.StartsWith("== About ==", run.Screen);
+                run.Tap("Learn more");
                 Assert.Contains("[open] https://xamarin.com/platform", run.Output);
             }
         }

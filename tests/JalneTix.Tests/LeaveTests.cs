@@ -157,7 +157,7 @@ namespace JalneTix.Tests
         }
 
         [Fact]
-        public void AStoredNotificationOpensItsPageFromHome()
+        public void ATappedNotificationOpensItsPageFromHomeOnce()
         {
             using (var run = new PhoneRun())
             {

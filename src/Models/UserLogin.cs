@@ -17,8 +17,8 @@ namespace JalneTix.Models
         public string Email { get; set; }
 
         /// <summary>
-        /// Password, ConfirmPassword and OTP are stored here as plain strings in the local Realm
-        /// file.
+        /// Password, ConfirmPassword and OTP come with the sign-in reply; Confirm OTP clears them
+        /// before the row is stored, so the local Realm file holds none of them.
         /// </summary>
         [Realms.Preserve]
         public string Password { get; set; }

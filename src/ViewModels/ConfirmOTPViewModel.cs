@@ -124,6 +124,7 @@ namespace JalneTix.ViewModels
                     {
                         realmDB.Write(() =>
                         {
+                            thisUser.Password = thisUser.ConfirmPassword = thisUser.OTP = null;
                             realmDB.Add<UserLogin>(thisUser, false);
                         });
 
@@ -261,6 +262,7 @@ namespace JalneTix.ViewModels
                     {
                         realmDB.Write(() =>
                         {
+                            thisUser.Password = thisUser.ConfirmPassword = thisUser.OTP = null;
                             realmDB.Add<UserLogin>(thisUser, false);
                         });
 

@@ -86,6 +86,7 @@ namespace JalneTix.Tests
                 Assert.IsType<HomePageViewModel>(run.Host.BindingContext);
                 var realm = Realm.GetInstance();
                 Assert.Equal(101, realm.All<UserLogin>().Single().EmployeeId);
+                Assert.Null(realm.All<UserLogin>().Single().OTP);
                 Assert.Equal(4, realm.All<Clients>().Count());
                 Assert.Equal(3, realm.All<Speciality>().Count());
                 Assert.Equal(3, realm.All<City>().Count());

@@ -20,8 +20,8 @@ using System.Windows.Input;
 namespace JalneTix.ViewModels
 {
 	/// <summary>
-	/// Home screen view model. The tap handlers treat SignInIsEnable being false as "punched in",
-	/// so any change to how that flag is set also changes who may open the lists.
+	/// Home screen view model. The tap handlers open the lists only when today's attendance shows
+	/// a punch-in (punchedIn); a failed load leaves it unset.
 	/// </summary>
 	public class HomePageViewModel : ViewModelBase
 	{
@@ -181,6 +181,8 @@ namespace JalneTix.ViewModels
 
 
 
+		bool punchedIn = false;
+
 		bool _SignInIsEnable = false;
 		public bool SignInIsEnable
 		{
@@ -288,7 +290,7 @@ namespace JalneTix.ViewModels
 		public void ListTapped(TourPlan obj)
 		{
 			TourPlan touritem = obj;
-			if (SignInIsEnable == false)
+			if (punchedIn)
 			{
 				if (touritem.IsVerified == false)
 				{
@@ -322,7 +324,7 @@ namespace JalneTix.ViewModels
 		/// </summary>
 		public async void AddNewTP()
 		{
-			if (SignInIsEnable == false)
+			if (punchedIn)
 			{
 				var realmDB = Realm.GetInstance();
 				var myUser = realmDB.All<UserLogin>().FirstOrDefault();
@@ -500,7 +502,7 @@ namespace JalneTix.ViewModels
 		public void HomeListCommand(HomeList obj)
 		{
 			HomeList homeList = obj;
-			if (SignInIsEnable == false)
+			if (punchedIn)
 			{
 				if (homeList.Id == 1)
 				{
@@ -548,6 +550,7 @@ namespace JalneTix.ViewModels
 
 			SignOutIsEnable = true;
 			SignInIsEnable = true;
+			punchedIn = false;
 			AddUNSCBVisible = false;
 			DateTime dt = DateTime.Today;
 			string d = dt.Day.ToString("00");
@@ -685,6 +688,7 @@ namespace JalneTix.ViewModels
 							{
 								if (attendanceData.FirstOrDefault().IsSignIn == true)
 								{
+									punchedIn = true;
 									SignInIsEnable = false;
 									SignInBackColor = "LightGray";
 									SignInTextColor = "White";
@@ -787,10 +791,11 @@ namespace JalneTix.ViewModels
 							}
 						}
 
-						// Attendance is cached locally for one day only. A record whose DateTime
-						// equals today's dd/MM/yyyy string is reused. Otherwise every cached
-						// record is removed and today's records are fetched again.
-						var localAttendence = localAttendance.Where(x => x.DateTime == TodayDate).ToList();
+						// Attendance is cached locally for one day only. A punched-out record whose
+						// DateTime equals today's dd/MM/yyyy string is reused, as no later punch
+						// changes it. Otherwise every cached record is removed and today's records
+						// are fetched again.
+						var localAttendence = localAttendance.Where(x => x.DateTime == TodayDate && x.IsSignOut).ToList();
 						if (localAttendence.Count > 0)
 						{
 							attendances = localAttendence;
@@ -838,6 +843,7 @@ namespace JalneTix.ViewModels
 						{
 							if (attendances.FirstOrDefault().IsSignIn == true)
 							{
+								punchedIn = true;
 								SignInIsEnable = false;
 								SignInBackColor = "LightGray";
 								SignInTextColor = "White";
@@ -995,7 +1001,17 @@ namespace JalneTix.ViewModels
 				var myUser = realmDB.All<UserLogin>().FirstOrDefault();
 
 				string urinew = "https://welritec-api.example/api/Attendance/isSignIn?Userid=" + myUser.EmployeeId;
-				var Checkresults = await _genericRepository.GetAsyncList<Attendance>(urinew);
+				ObservableCollection<Attendance> Checkresults;
+				try
+				{
+					Checkresults = await _genericRepository.GetAsyncList<Attendance>(urinew);
+				}
+				catch (Exception)
+				{
+					UserDialogs.Instance.HideLoading();
+					UserDialogs.Instance.Alert("Something went wrong, Please check you have an active internet connection.Then try again.", "Alert", "Ok");
+					return;
+				}
 
 				Attendance attendance = new Attendance();
 				DateTime dt = DateTime.Today;

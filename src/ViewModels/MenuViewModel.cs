@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
+using Acr.UserDialogs;
 using JalneTix.Interfaces;
 using JalneTix.Models;
 using JalneTix.Views;
@@ -47,7 +48,16 @@ namespace JalneTix.ViewModels
             {
                 var myUser = Realm.GetInstance().All<UserLogin>().FirstOrDefault();
                 string uri = "https://welritec-api.example/api/Attendance/isSignIn?Userid=" + myUser.EmployeeId;
-                var today = await _genericRepository.GetListAsyncList<Attendance>(uri);
+                List<Attendance> today;
+                try
+                {
+                    today = await _genericRepository.GetListAsyncList<Attendance>(uri);
+                }
+                catch (Exception)
+                {
+                    UserDialogs.Instance.Alert("Something went wrong, Please check you have an active internet connection.Then try again.", "Alert", "Ok");
+                    return;
+                }
                 await _navigationservice.NavigateToAsync<PunchInOutPageViewModel>(today.FirstOrDefault());
             }
             else if (item.Id == 4)

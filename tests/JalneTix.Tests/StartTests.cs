@@ -138,7 +138,7 @@ namespace JalneTix.Tests
         }
 
         [Fact]
-        public void HomeOfflineShowsTheRetryStack()
+        public void HomeOfflineShowsTheRetryStackAndAFailedLoadOpensNoList()
         {
             using (var run = new PhoneRun())
             {
@@ -158,6 +158,21 @@ namespace JalneTix.Tests
                 }
                 run.Tap("RETRY");
                 Assert.DoesNotContain("RETRY", run.Screen);
+
+                var address = AppSettings.ApiBaseUrl;
+                AppSettings.ApiBaseUrl = "http://127.0.0.1:1";
+                try
+                {
+                    run.Host.Do("menu");
+                    run.Tap("Home");
+                    run.Alerts();
+                    run.Tap("SCHEDULE");
+                }
+                finally
+                {
+                    AppSettings.ApiBaseUrl = address;
+                }
+                Assert.Contains("[Alert] Alert: Looks like you have not punched in, Please punch in first.", run.Alerts());
             }
         }
 
@@ -193,6 +208,19 @@ namespace JalneTix.Tests
                 run.Tap("PUNCH OUT");
                 Assert.Contains("[Alert] Alert: Looks like you have not punched in, Please punch in first.", run.Alerts());
 
+                var address = AppSettings.ApiBaseUrl;
+                AppSettings.ApiBaseUrl = "http://127.0.0.1:1";
+                try
+                {
+                    run.Tap("PUNCH OUT");
+                }
+                finally
+                {
+                    AppSettings.ApiBaseUrl = address;
+                }
+                Assert.Contains("[Alert] Alert: Something went wrong, Please check you have an active internet connection.Then try again.", run.Alerts());
+                Assert.Empty(run.Host.Errors);
+
                 run.Tap("PUNCH IN");
                 Assert.Contains("PUNCH IN (disabled)", run.Screen);
                 var api = new GenericRepository();
@@ -204,6 +232,7 @@ namespace JalneTix.Tests
                 record = api.GetListAsyncList<Attendance>(Api + "Attendance/isSignIn?Userid=101").Result.Single();
                 Assert.True(record.IsSignOut);
                 Assert.Equal(Today, record.DateTime);
+                Assert.Contains("PUNCH OUT (disabled)", run.Screen);
             }
         }
 
@@ -227,6 +256,20 @@ namespace JalneTix.Tests
                 run.Tap("Attendance");
                 Assert.StartsWith("You have signed out successfully at ", run.Page<PunchInOutPageViewModel>().SignText);
                 Assert.Contains(api.GetListAsyncList<Attendance>(Api + "Attendance/isSignIn?Userid=101").Result, a => a.IsSignOut && a.SignOutLng == "72.8777");
+
+                var address = AppSettings.ApiBaseUrl;
+                AppSettings.ApiBaseUrl = "http://127.0.0.1:1";
+                try
+                {
+                    run.Host.Do("menu");
+                    run.Tap("Attendance");
+                }
+                finally
+                {
+                    AppSettings.ApiBaseUrl = address;
+                }
+                Assert.Contains("[Alert] Alert: Something went wrong, Please check you have an active internet connection.Then try again.", run.Alerts());
+                Assert.Empty(run.Host.Errors);
             }
         }
 

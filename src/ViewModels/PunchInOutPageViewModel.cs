@@ -286,13 +286,13 @@ namespace JalneTix.ViewModels
                                     try
                                     {
                                         // Index 1 is the time part, "3:05:09" in the example
-                                        // above. The catch covers a value with no space, where
-                                        // index 1 is out of range.
-                                        SignText = "You have signed out successfully at " + result.SignOut.Split(' ')[1] + " PM";
+                                        // above, and index 2 its AM/PM. The catch covers a value
+                                        // with fewer parts, where an index is out of range.
+                                        SignText = "You have signed out successfully at " + result.SignOut.Split(' ')[1] + " " + result.SignOut.Split(' ')[2];
                                     }
                                     catch (Exception e)
                                     {
-                                        SignText = "You have signed out successfully at " + result.SignOut + " PM";
+                                        SignText = "You have signed out successfully at " + result.SignOut;
                                     }
 
 
@@ -379,13 +379,13 @@ namespace JalneTix.ViewModels
                                 {
                                     try
                                     {
-                                        // Same split as the sign-out text; index 1 is the time
-                                        // part of the SignIn value.
-                                        SignText = "You have signed in successfully at " + result.SignIn.Split(' ')[1] + " PM";
+                                        // Same split as the sign-out text; indexes 1 and 2 are the
+                                        // time and AM/PM of the SignIn value.
+                                        SignText = "You have signed in successfully at " + result.SignIn.Split(' ')[1] + " " + result.SignIn.Split(' ')[2];
                                     }
                                     catch (Exception e)
                                     {
-                                        SignText = "You have signed in successfully at " + result.SignIn + " PM";
+                                        SignText = "You have signed in successfully at " + result.SignIn;
                                     }
 
                                 }

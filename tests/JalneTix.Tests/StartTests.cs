@@ -245,11 +245,11 @@ namespace JalneTix.Tests
                 run.Host.Do("menu");
                 run.Tap("Attendance");
                 var page = run.Page<PunchInOutPageViewModel>();
-                Assert.StartsWith("You have signed in successfully at ", page.SignText);
                 Assert.True(System.IO.File.Exists(page.UserImage));
 
                 var api = new GenericRepository();
                 var record = api.GetListAsyncList<Attendance>(Api + "Attendance/isSignIn?Userid=101").Result.Single();
+                Assert.Equal("You have signed in successfully at " + record.SignIn.Split(new[] { ' ' }, 2)[1], page.SignText);
                 Assert.Equal("19.076", record.SignInLat);
 
                 run.Host.Do("menu");

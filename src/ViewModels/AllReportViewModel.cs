@@ -1,12 +1,9 @@
-using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Acr.UserDialogs;
 using JalneTix.Interfaces;
 using JalneTix.Models;
-using Plugin.Connectivity;
 using Realms;
 using Xamarin.Forms;
 
@@ -81,28 +78,13 @@ namespace JalneTix.ViewModels
 
             IsALVisible = (myUser.level != "0") && (myUser.Pic != "1");
 
-            if (CrossConnectivity.Current.IsConnected)
+            string uri = "https://welritec-api.example/api/TravelAllowances/ByUserId?userId=" + myUser.EmployeeId;
+            var result = await LoadListAsync<TravelAllowance>(_genericRepository, "Fetching Travel Allowance, Please Wait", uri);
+            if (result != null)
             {
-                try
-                {
-                    UserDialogs.Instance.ShowLoading("Fetching Travel Allowance, Please Wait", MaskType.Black);
-                    string uri = "https://welritec-api.example/api/TravelAllowances/ByUserId?userId=" + myUser.EmployeeId;
-                    var result = await _genericRepository.GetAsyncList<TravelAllowance>(uri);
-                    UserDialogs.Instance.HideLoading();
-
-                    Items = result;
-                    MainListIsVisible = result.Count != 0;
-                    AddTPStackIsVisible = result.Count == 0;
-                }
-                catch (Exception)
-                {
-                    UserDialogs.Instance.HideLoading();
-                    UserDialogs.Instance.Alert("Something went wrong, Please check you have an active internet connection.Then try again.", "Alert", "Ok");
-                }
-            }
-            else
-            {
-                UserDialogs.Instance.Alert("Something went wrong, Please check you have an active internet connection.Then try again.", "Alert", "Ok");
+                Items = result;
+                MainListIsVisible = result.Count != 0;
+                AddTPStackIsVisible = result.Count == 0;
             }
         }
 

@@ -107,28 +107,13 @@ namespace JalneTix.ViewModels
             var realmDB = Realm.GetInstance();
             var myUser = realmDB.All<UserLogin>().FirstOrDefault();
 
-            if (CrossConnectivity.Current.IsConnected)
+            string uri = "https://welritec-api.example/api/TravelAllowances/ByReportingTo?id=" + myUser.EmployeeId;
+            var result = await LoadListAsync<TravelAllowance>(_genericRepository, "Fetching Travel Allowance, Please Wait", uri);
+            if (result != null)
             {
-                try
-                {
-                    UserDialogs.Instance.ShowLoading("Fetching Travel Allowance, Please Wait", MaskType.Black);
-                    string uri = "https://welritec-api.example/api/TravelAllowances/ByReportingTo?id=" + myUser.EmployeeId;
-                    var result = await _genericRepository.GetAsyncList<TravelAllowance>(uri);
-                    UserDialogs.Instance.HideLoading();
-
-                    Items = result;
-                    MainListIsVisible = result.Count != 0;
-                    AddTPStackIsVisible = result.Count == 0;
-                }
-                catch (Exception)
-                {
-                    UserDialogs.Instance.HideLoading();
-                    UserDialogs.Instance.Alert("Something went wrong, Please check you have an active internet connection.Then try again.", "Alert", "Ok");
-                }
-            }
-            else
-            {
-                UserDialogs.Instance.Alert("Something went wrong, Please check you have an active internet connection.Then try again.", "Alert", "Ok");
+                Items = result;
+                MainListIsVisible = result.Count != 0;
+                AddTPStackIsVisible = result.Count == 0;
             }
         }
 

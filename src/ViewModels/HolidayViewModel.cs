@@ -1,11 +1,8 @@
-using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using Acr.UserDialogs;
 using JalneTix.Interfaces;
 using JalneTix.Models;
-using Plugin.Connectivity;
 using Realms;
 
 namespace JalneTix.ViewModels
@@ -62,28 +59,13 @@ namespace JalneTix.ViewModels
             var realmDB = Realm.GetInstance();
             var myUser = realmDB.All<UserLogin>().FirstOrDefault();
 
-            if (CrossConnectivity.Current.IsConnected)
+            string uri = "https://welritec-api.example/api/Holidays/ByOrganisationId/" + myUser.OrganisationId;
+            var result = await LoadListAsync<Holidays>(_genericRepository, "Fetching Holidays, Please Wait", uri);
+            if (result != null)
             {
-                try
-                {
-                    UserDialogs.Instance.ShowLoading("Fetching Holidays, Please Wait", MaskType.Black);
-                    string uri = "https://welritec-api.example/api/Holidays/ByOrganisationId/" + myUser.OrganisationId;
-                    var result = await _genericRepository.GetAsyncList<Holidays>(uri);
-                    UserDialogs.Instance.HideLoading();
-
-                    HolidayList = result;
-                    MainListIsVisible = result.Count != 0;
-                    AddTPStackIsVisible = result.Count == 0;
-                }
-                catch (Exception)
-                {
-                    UserDialogs.Instance.HideLoading();
-                    UserDialogs.Instance.Alert("Something went wrong, Please check you have an active internet connection.Then try again.", "Alert", "Ok");
-                }
-            }
-            else
-            {
-                UserDialogs.Instance.Alert("Something went wrong, Please check you have an active internet connection.Then try again.", "Alert", "Ok");
+                HolidayList = result;
+                MainListIsVisible = result.Count != 0;
+                AddTPStackIsVisible = result.Count == 0;
             }
         }
 

@@ -111,28 +111,13 @@ namespace JalneTix.ViewModels
             var realmDB = Realm.GetInstance();
             var myUser = realmDB.All<UserLogin>().FirstOrDefault();
 
-            if (CrossConnectivity.Current.IsConnected)
+            string uri = "https://welritec-api.example/api/Leaves/ByReportingTo?id=" + myUser.EmployeeId;
+            var result = await LoadListAsync<Leave>(_genericRepository, "Fetching Leaves, Please Wait", uri);
+            if (result != null)
             {
-                try
-                {
-                    UserDialogs.Instance.ShowLoading("Fetching Leaves, Please Wait", MaskType.Black);
-                    string uri = "https://welritec-api.example/api/Leaves/ByReportingTo?id=" + myUser.EmployeeId;
-                    var result = await _genericRepository.GetAsyncList<Leave>(uri);
-                    UserDialogs.Instance.HideLoading();
-
-                    LeaveList = result;
-                    MainListIsVisible = result.Count != 0;
-                    AddTPStackIsVisible = result.Count == 0;
-                }
-                catch (Exception)
-                {
-                    UserDialogs.Instance.HideLoading();
-                    UserDialogs.Instance.Alert("Something went wrong, Please check you have an active internet connection.Then try again.", "Alert", "Ok");
-                }
-            }
-            else
-            {
-                UserDialogs.Instance.Alert("Something went wrong, Please check you have an active internet connection.Then try again.", "Alert", "Ok");
+                LeaveList = result;
+                MainListIsVisible = result.Count != 0;
+                AddTPStackIsVisible = result.Count == 0;
             }
         }
 

@@ -429,20 +429,27 @@ namespace JalneTix.ViewModels
 								}
 								else
 								{
+									UserDialogs.Instance.HideLoading();
 									UserDialogs.Instance.Alert("Oops something went wrong. Please try again.", "Alert", "Ok");
 								}
 							}
+						}
+						else
+						{
+							UserDialogs.Instance.HideLoading();
 						}
 					}
 					catch (FeatureNotSupportedException fnsEx)
 					{
 						// Handle not supported on device exception
+						UserDialogs.Instance.HideLoading();
 						UserDialogs.Instance.Alert(fnsEx.ToString(), "Feature not supported.", "Ok");
 					}
 					catch (FeatureNotEnabledException fneEx)
 					{
 						// Only this exact message shows the setup steps. Any other message shows
 						// nothing.
+						UserDialogs.Instance.HideLoading();
 						if (fneEx.Message == "Location services are not enabled on device.")
 						{
 							UserDialogs.Instance.Alert("Please follow the steps below to enable device location and accuracy.\n\r \n\r1. On your Android device, open the Settings app. \n\r2. Tap Location.\n\r3. Set location as ON.\n\r4. Tap Mode and change the setting to High Accuracy.", "Location Service not enabled.", "Ok");
@@ -458,6 +465,7 @@ namespace JalneTix.ViewModels
 						// A NullReferenceException, for example from a null server response, is
 						// reported as a connection problem. The match depends on the runtime's
 						// English message text.
+						UserDialogs.Instance.HideLoading();
 						if (ex.Message == "Object reference not set to an instance of an object.")
 						{
 							UserDialogs.Instance.Alert("Something went wrong, Please check you have an active Internet connection.Then try again.", "Alert", "Ok");
@@ -1041,6 +1049,7 @@ namespace JalneTix.ViewModels
 						}
 						else
 						{
+							UserDialogs.Instance.HideLoading();
 							UserDialogs.Instance.Alert("Opps something went wrong. Please try again.", "Alert", "Ok");
 						}
 					}

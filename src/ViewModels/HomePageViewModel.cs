@@ -692,7 +692,7 @@ namespace JalneTix.ViewModels
 
 							// Only the first attendance record is consulted. Being punched in
 							// greys out and disables sign-in. Being punched out disables sign-out.
-							if (attendanceData.Count != 0)
+							if (attendanceData != null && attendanceData.Count != 0)
 							{
 								if (attendanceData.FirstOrDefault().IsSignIn == true)
 								{
@@ -828,7 +828,7 @@ namespace JalneTix.ViewModels
 							var result = await _genericRepository.GetListAsyncList<Attendance>(uri);
 
 							List<Attendance> attedanceResult = result;
-							if (attedanceResult.Count > 0)
+							if (attedanceResult != null && attedanceResult.Count > 0)
 							{
 								realmDB.Write(() =>
 								{
@@ -847,7 +847,7 @@ namespace JalneTix.ViewModels
 						}
 
 
-						if ((attendances.Count != 0) && attendances != null)
+						if (attendances != null && (attendances.Count != 0))
 						{
 							if (attendances.FirstOrDefault().IsSignIn == true)
 							{

@@ -237,6 +237,10 @@ namespace JalneTix.ViewModels
                 {
                     UserDialogs.Instance.Alert("An Error occured, please try again after sometime.", "Error", "Ok");
                 }
+                else
+                {
+                    UserDialogs.Instance.Alert(ex.Message, "Error", "Ok");
+                }
             }
             UserDialogs.Instance.HideLoading();
             
@@ -359,6 +363,10 @@ namespace JalneTix.ViewModels
                 if (ex.Message == "Object reference not set to an instance of an object.")
                 {
                     UserDialogs.Instance.Alert("An Error occured, please try again after sometime.", "Error", "Ok");
+                }
+                else
+                {
+                    UserDialogs.Instance.Alert(ex.Message, "Error", "Ok");
                 }
             }
             UserDialogs.Instance.HideLoading();

@@ -149,8 +149,9 @@ namespace JalneTix.ViewModels
 
                 });
 
-                // A failed or cancelled capture lands in this catch. The loader is hidden and the
-                // method still goes on to the location step.
+                // A failed or cancelled capture lands in this catch, and a cancelled one (no file)
+                // asks for an image. The loader is hidden and the method still goes on to the
+                // location step.
                 try
                 {
                     UserDialogs.Instance.ShowLoading("Adding image. Please wait..", MaskType.Clear);
@@ -169,12 +170,13 @@ namespace JalneTix.ViewModels
                     {
                         byte_pic = ToByteArrayAndroid(file.Path);
                     }
+                    multipleImages.Image = byte_pic;
                     UserDialogs.Instance.HideLoading();
                 }
                 catch (Exception ex)
                 {
                     UserDialogs.Instance.HideLoading();
-                    if (multipleImages.ImageName == "")
+                    if (file == null)
                     {
                         UserDialogs.Instance.Alert("Please add an image.", okText: "Ok", title: "Alert");
                     }
@@ -464,10 +466,12 @@ namespace JalneTix.ViewModels
             FileInfo fi = new FileInfo(imageLocation);
             long FileSize = fi.Length;
 
-            FileStream fs = new FileStream(imageLocation, FileMode.Open, FileAccess.Read);
-            BinaryReader br = new BinaryReader(fs);
-            byte[] imgbyte = br.ReadBytes((Int32)FileSize);
-            return imgbyte;
+            using (FileStream fs = new FileStream(imageLocation, FileMode.Open, FileAccess.Read))
+            using (BinaryReader br = new BinaryReader(fs))
+            {
+                byte[] imgbyte = br.ReadBytes((Int32)FileSize);
+                return imgbyte;
+            }
         }
     }
 

@@ -127,7 +127,7 @@ namespace JalneTix.ViewModels
                 if (SearchEntryText.Length > 0)
                 {
                     List<City> SearchListItems = new List<City>();
-                    var temp = CitiesList.Where(x => x.Name.ToLower().Contains(SearchEntryText.ToLower())).ToList();
+                    var temp = citiesListAll.Where(x => x.Name.ToLower().Contains(SearchEntryText.ToLower())).ToList();
                     SearchList = new List<City>();
                     foreach (var item in temp)
                     {

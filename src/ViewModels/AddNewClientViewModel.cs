@@ -227,6 +227,9 @@ namespace JalneTix.ViewModels
                     AddClient.Mobile = Convert.ToInt64(Mobile.Value);
                     AddClient.Prefix = "Dr.";
                     AddClient.Speciality = SelectedSpeciality != null ? SelectedSpeciality.Id.ToString() : "";
+                    AddClient.Qualification = Qualification;
+                    AddClient.Address = Address;
+                    AddClient.LandNumber = LandlineNo;
                     AddClient.IsVerified = true;
                     AddClient.IsVisible = "yes";
                     AddClient.IsApproved = "yes";
@@ -245,6 +248,9 @@ namespace JalneTix.ViewModels
                         AddClient.Mobile = Convert.ToInt64(Mobile.Value);
                         AddClient.Prefix = "Dr.";
                         AddClient.Speciality = SelectedSpeciality != null ? SelectedSpeciality.Id.ToString() : "";
+                        AddClient.Qualification = Qualification;
+                        AddClient.Address = Address;
+                        AddClient.LandNumber = LandlineNo;
                         AddClient.IsVerified = true;
                         AddClient.IsVisible = "yes";
                         AddClient.IsApproved = "yes";
@@ -260,6 +266,9 @@ namespace JalneTix.ViewModels
                         AddEmployeeClient.Mobile = Convert.ToInt64(Mobile.Value);
                         AddEmployeeClient.Prefix = "Dr.";
                         AddEmployeeClient.Speciality = SelectedSpeciality != null ? SelectedSpeciality.Id.ToString() : "";
+                        AddEmployeeClient.Qualification = Qualification;
+                        AddEmployeeClient.Address = Address;
+                        AddEmployeeClient.LandNumber = LandlineNo;
                         AddEmployeeClient.IsVerified = true;
                         AddEmployeeClient.IsVisible = "yes";
                         AddEmployeeClient.IsApproved = "yes";
@@ -475,12 +484,9 @@ namespace JalneTix.ViewModels
                                 var _users = realmDB.All<Clients>().ToList();
 
 
-                                // LastPageNavigationStack starts as a new instance and is never
-                                // set to null here, so this check always passes and the else
-                                // branch that goes home is never reached; with a ModalName other
-                                // than the two tour plan names, nothing navigates after a
-                                // successful save.
-                                if (LastPageNavigationStack != null)
+                                // A ModalName is set only when the form was opened from a tour
+                                // plan; without one the user goes home.
+                                if (LastPageNavigationStack.ModalName != null)
                                 {
                                     if (LastPageNavigationStack.ModalName == "AddingTourPlan")
                                     {
@@ -579,6 +585,8 @@ namespace JalneTix.ViewModels
                     LName.Value = Lastclients.LName;
                     Mobile.Value = Lastclients.Mobile.ToString();
                     Qualification = Lastclients.Qualification;
+                    Address = Lastclients.Address;
+                    LandlineNo = Lastclients.LandNumber;
                     City.Value = Lastclients.CityName;
                     CityId = Lastclients.CityId.ToString();
                     // A non-empty Message marks that this form was opened from a tour plan, and
@@ -611,6 +619,8 @@ namespace JalneTix.ViewModels
                     LName.Value = Lastclients.LName;
                     Mobile.Value = Lastclients.Mobile.ToString();
                     Qualification = Lastclients.Qualification;
+                    Address = Lastclients.Address;
+                    LandlineNo = Lastclients.LandNumber;
                     City.Value = Lastclients.CityName;
                     CityId = Lastclients.CityId.ToString();
                     if (!string.IsNullOrEmpty(Lastclients.Message))

@@ -251,6 +251,9 @@ namespace JalneTix.ViewModels
                 // With no speciality this becomes an empty string, which GetData skips when
                 // prefilling.
                 AddClient.Speciality = SelectedSpeciality != null ? SelectedSpeciality.Id.ToString() : "";
+                AddClient.Qualification = Qualification;
+                AddClient.Address = Address;
+                AddClient.LandNumber = LandlineNo;
                 AddClient.IsVerified = true;
 
                 AddClient.IsVisible = "yes";
@@ -517,6 +520,8 @@ namespace JalneTix.ViewModels
                 // Mobile is stored as a long, so an unset number comes back as the text "0".
                 Mobile.Value = Lastclients.Mobile.ToString();
                 Qualification = Lastclients.Qualification;
+                Address = Lastclients.Address;
+                LandlineNo = Lastclients.LandNumber;
                 City.Value = Lastclients.CityName;
                 // CityId is kept as text for binding and converted back to an integer at submit.
                 CityId = Lastclients.CityId.ToString();

@@ -116,12 +116,14 @@ namespace JalneTix.Tests
 
                 Assert.IsType<CreateTourPlanViewModel>(run.Host.BindingContext);
                 Assert.Contains(Day(2), run.Screen);
-                Assert.Single(Realm.GetInstance().All<Clients>().Where(c => c.FName == "Neha"));
+                Assert.Single(Realm.GetInstance().All<Clients>().Where(c => c.FName == "Neha" && c.Qualification == "BDS" && c.Address == "5 Hill Road"));
                 run.Tap("Select Client");
                 Assert.Contains("Dr. Neha Joshi", run.Screen);
             }
         }
 
+                run.Type("Qualification", "BDS");
+                run.Type("Address", "5 Hill Road");
         [Fact]
         public void AManagerPlansForAnEmployee()
         {

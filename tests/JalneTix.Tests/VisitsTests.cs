@@ -141,7 +141,7 @@ namespace JalneTix.Tests
                 run.Type("Specialization", "Physician");
                 run.Tap("Save");
                 Assert.Contains("[Alert] Alert: Client Added Successfully.", run.Alerts());
-                Assert.Single(Realm.GetInstance().All<Clients>().Where(c => c.FName == "Sunil" && c.CityId == 3));
+                Assert.Single(Realm.GetInstance().All<Clients>().Where(c => c.FName == "Sunil" && c.CityId == 3 && c.Qualification == "MBBS" && c.Address == "9 College Road" && c.LandNumber == "0253222333"));
 
                 run.Tap("UNSCHEDULED CALLS");
                 run.Tap("Add Unscheduled Call");
@@ -171,7 +171,13 @@ namespace JalneTix.Tests
                 var first = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
                 foreach (var day in new[] { first.AddMonths(-1).AddDays(4), first.AddMonths(-1).AddDays(4), first.AddMonths(-1).AddDays(9) })
                     api.PostAsyncSingle(new CallDetail { UserId = 101, ClientId = 2, Date = day.ToString("dd/MM/yyyy"), Time = "9:00 AM", Description = "Call" }, Api + "CallDetails").Wait();
+                run.Type("Qualification", "MBBS");
+                run.Type("Address", "9 College Road");
+                run.Type("Landline No.", "0253222333");
                 run.Tap("PUNCH IN");
+                run.Type("Search Here", "as");
+                run.Type("Search Here", "a");
+                Assert.Contains("Mumbai", run.Screen);
                 run.Tap("REPORTS");
                 run.Tap("CALL REPORTS");
                 Assert.Contains("No Record Found", run.Screen);

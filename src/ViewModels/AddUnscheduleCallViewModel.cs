@@ -442,6 +442,7 @@ namespace JalneTix.ViewModels
                         CallDetails.NextCall = NextCallDate;
                     }
                     else
+                        IsNextCallDateSet = false;
                     {
                         CallDetails.NextCall = "";
                     }

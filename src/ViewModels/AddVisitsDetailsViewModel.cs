@@ -268,6 +268,7 @@ namespace JalneTix.ViewModels
                 }
                 else
                 {
+                    IsNextCallDateSet = false;
                     CallDetails.NextCall = "";
                 }
                 CallDetails.IsVerified = true;

@@ -5,6 +5,7 @@ using JalneTix.Models;
 using JalneTix.Services;
 using JalneTix.ViewModels;
 using Realms;
+using Xamarin.Essentials;
 using Xunit;
 
 namespace JalneTix.Tests
@@ -15,10 +16,25 @@ namespace JalneTix.Tests
 
         static string Day(int days) => DateTime.Today.AddDays(days).ToString("dd/MM/yyyy");
 
-        static TourPlan PlanForToday(GenericRepository api)
+        static TourPlan PlanForToday(GenericRepository api, int clientId = 1)
         {
-            api.PutTourPlanAsync(new ObservableCollection<TourPlan> { new TourPlan { UserId = 101, CityId = 1, ClientId = 1, Date = Day(0) } }, Api + "TourPlan/PostTour").Wait();
-            return api.GetListAsyncList<TourPlan>(Api + "TourPlan/ByUserIdCurrentDate?id=101").Result.Single();
+            api.PutTourPlanAsync(new ObservableCollection<TourPlan> { new TourPlan { UserId = 101, CityId = 1, ClientId = clientId, Date = Day(0) } }, Api + "TourPlan/PostTour").Wait();
+            return api.GetListAsyncList<TourPlan>(Api + "TourPlan/ByUserIdCurrentDate?id=101").Result.Last();
+        }
+
+        /// <summary>Taps the control while the phone reports a mock position.</summary>
+        static void TapWithMockPosition(PhoneRun run, string text)
+        {
+            Geolocation.LocationOverride = new Location(19.0, 72.0) { IsFromMockProvider = true };
+            try
+            {
+                run.Tap(text);
+            }
+            finally
+            {
+                Geolocation.LocationOverride = null;
+            }
+            Assert.Contains(run.Alerts(), a => a.StartsWith("[Alert] Alert - Mock Location Detected"));
         }
 
         [Fact]
@@ -53,6 +69,21 @@ namespace JalneTix.Tests
                 var later = DateTime.Today.AddDays(3);
                 var next = api.GetListAsyncList<TourPlan>(Api + "TourPlan/ByUserIdMonth?id=101&month=" + later.Month + "&year=" + later.Year).Result;
                 Assert.Contains(next, p => p.Date == Day(3) && p.ClientId == 1 && !p.IsVerified);
+
+                // A refused save with a follow-up date, then one without: no undated plan is posted.
+                var second = PlanForToday(api, 2);
+                run.Host.Do("menu");
+                run.Tap("Home");
+                run.Tap("Dr. Sunita Rao | Mumbai | Pending");
+                run.Type("Call Outcomes", "Neutral");
+                run.Type("Description", "Left samples");
+                run.Tap("[switch off]");
+                run.Type("[date]", Day(4));
+                TapWithMockPosition(run, "Save");
+                run.Tap("[switch on]");
+                run.Tap("Save");
+                Assert.Contains("Dr. Sunita Rao | Mumbai | Completed", run.Screen);
+                Assert.Equal(second.Id + 1, PlanForToday(api).Id);
             }
         }
 
@@ -102,12 +133,18 @@ namespace JalneTix.Tests
                 run.Tap("Dr. Prakash Joshi");
                 run.Type("Call Outcomes", "Neutral");
                 run.Type("Add description", "Met at the clinic");
+                run.Tap("[switch off]");
+                run.Type("[date]", Day(2));
+                TapWithMockPosition(run, "Submit");
+                run.Tap("[switch on]");
                 run.Tap("Submit");
 
                 Assert.IsType<HomePageViewModel>(run.Host.BindingContext);
                 run.Tap("UNSCHEDULED CALLS");
                 Assert.Contains("Dr. Prakash Joshi | " + Day(0) + " | Neutral", run.Screen);
                 Assert.Equal(0, new GenericRepository().GetListAsyncList<CallDetail>(Api + "CallDetails/UnscheduledByUserId?userId=101").Result.Single().TourPlanId);
+                // The switched-off follow-up posted no plan, so the first plan now takes Id 1.
+                Assert.Equal(1, PlanForToday(new GenericRepository()).Id);
             }
         }
 
@@ -134,7 +171,13 @@ namespace JalneTix.Tests
                 run.Type("Mobile", "98ab");
                 Assert.Contains("Enter valid mobile number", run.Screen);
                 run.Type("Enter valid mobile number", "9822000011");
+                run.Type("Qualification", "MBBS");
+                run.Type("Address", "9 College Road");
+                run.Type("Landline No.", "0253222333");
                 run.Tap("City is required.");
+                run.Type("Search Here", "as");
+                run.Type("Search Here", "a");
+                Assert.Contains("Mumbai", run.Screen);
                 run.Tap("Nashik");
                 run.Tap("Save");
                 Assert.Contains("[Alert] Alert: Please Select Speciality.", run.Alerts());
@@ -171,13 +214,7 @@ namespace JalneTix.Tests
                 var first = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
                 foreach (var day in new[] { first.AddMonths(-1).AddDays(4), first.AddMonths(-1).AddDays(4), first.AddMonths(-1).AddDays(9) })
                     api.PostAsyncSingle(new CallDetail { UserId = 101, ClientId = 2, Date = day.ToString("dd/MM/yyyy"), Time = "9:00 AM", Description = "Call" }, Api + "CallDetails").Wait();
-                run.Type("Qualification", "MBBS");
-                run.Type("Address", "9 College Road");
-                run.Type("Landline No.", "0253222333");
                 run.Tap("PUNCH IN");
-                run.Type("Search Here", "as");
-                run.Type("Search Here", "a");
-                Assert.Contains("Mumbai", run.Screen);
                 run.Tap("REPORTS");
                 run.Tap("CALL REPORTS");
                 Assert.Contains("No Record Found", run.Screen);

@@ -139,7 +139,7 @@ new Command<object>(ListTappedAsync);
             UserDialogs.Instance.ShowLoading("Loading, Please Wait", MaskType.Black);
             UserMapping employee = obj as UserMapping;
             var user = Realm.GetInstance().All<UserLogin>().ToList().FirstOrDefault();
-            if (employee != null || employee.Id != 0)
+            if (employee != null && employee.Id != 0)
             {
                 foreach (TourPlan plan in tourPlan)
                 {
@@ -173,6 +173,10 @@ new Command<object>(ListTappedAsync);
                 {
                     UserDialogs.Instance.Alert("Opps something went wrong. Please try again.", "Error", "Ok");
                 }
+            }
+            else
+            {
+                UserDialogs.Instance.HideLoading();
             }
         }
         #endregion ListTapped
@@ -254,7 +258,11 @@ new Command(SubmitButtonAsync);
 
                         UserDialogs.Instance.HideLoading();
                     }
-                    catch (Exception) { }
+                    catch (Exception)
+                    {
+                        UserDialogs.Instance.HideLoading();
+                        UserDialogs.Instance.Alert("Something went wrong, Please check you have an active Internet connection.Then try again.", "Alert", "Ok");
+                    }
                 }
                 else
                 {

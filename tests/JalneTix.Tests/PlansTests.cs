@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using JalneTix.Constants;
 using JalneTix.Models;
 using JalneTix.Services;
 using JalneTix.ViewModels;
@@ -50,7 +51,18 @@ namespace JalneTix.Tests
                 run.Tap("[switch off]");
                 run.Type("Search Here", "a");
                 run.Tap("[switch off]");
-                run.Tap("Submit");
+                var address = AppSettings.ApiBaseUrl;
+                AppSettings.ApiBaseUrl = "http://127.0.0.1:1";
+                try
+                {
+                    run.Tap("Submit");
+                }
+                finally
+                {
+                    AppSettings.ApiBaseUrl = address;
+                }
+                Assert.Contains("[Alert] Alert: Something went wrong, Please check you have an active Internet connection.Then try again.", run.Alerts());
+                Assert.Empty(run.Host.Errors);
 
                 run.Tap("Submit without joint call");
                 Assert.Contains("[Alert] Success: Tour Plan has been added successfully.", run.Alerts());
@@ -110,6 +122,8 @@ namespace JalneTix.Tests
                 run.Type("Last name", "Joshi");
                 run.Type("Specialization", "Dentist");
                 run.Type("Mobile", "9866666666");
+                run.Type("Qualification", "BDS");
+                run.Type("Address", "5 Hill Road");
                 run.Tap("Select City");
                 run.Tap("Mumbai");
                 run.Tap("Save");
@@ -122,8 +136,6 @@ namespace JalneTix.Tests
             }
         }
 
-                run.Type("Qualification", "BDS");
-                run.Type("Address", "5 Hill Road");
         [Fact]
         public void AManagerPlansForAnEmployee()
         {

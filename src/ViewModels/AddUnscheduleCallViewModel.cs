@@ -435,15 +435,14 @@ namespace JalneTix.ViewModels
                         var mm = Date1.Month.ToString("00");
                         var yyyy = Date1.Year.ToString();
                         var NextCallDate = dd + "/" + mm + "/" + yyyy;
-                        // This flag is set here and never cleared, so once a submit has set a next
-                        // call date, a later successful submit on the same view model also posts a
-                        // follow-up tour plan.
+                        // Set on every submit, so a later submit without a next call date posts
+                        // no follow-up tour plan.
                         IsNextCallDateSet = true;
                         CallDetails.NextCall = NextCallDate;
                     }
                     else
-                        IsNextCallDateSet = false;
                     {
+                        IsNextCallDateSet = false;
                         CallDetails.NextCall = "";
                     }
                     CallDetails.IsVerified = true;
@@ -639,9 +638,8 @@ namespace JalneTix.ViewModels
 
                 var items = RealmDb.All<UserMapping>();
                 List<UserMapping> UMresult = new List<UserMapping>();
-                // Realm's All never gives null here, so the local UserMapping table is always
-                // used, even when it is empty.
-                if(items != null)
+                // The local UserMapping table is used when it holds any; else they are fetched.
+                if(items.Any())
                 {
                     UMresult = items.ToList();
                 }

@@ -110,7 +110,7 @@ new Command(SearchData);
         /// </summary>
         public void ListTapped(Models.City obj)
         {
-            if (obj != null || obj.Id != 0)
+            if (obj != null && obj.Id != 0)
             {
                 var user = Realm.GetInstance().All<UserLogin>().ToList().FirstOrDefault();
                 tourPlan.OrganisationId = Convert.ToInt32(user.OrganisationId);
@@ -153,7 +153,7 @@ new Command(ButtonAddCityAsync);
                 city.OrganisationId = Convert.ToInt32(userlogin.OrganisationId);
                 // Device local time, formatted as day/month/year text with two-digit day and
                 // month.
-                city.ModifiedOn = System.DateTime.Now.ToString("dd/MM/yyyy");
+                city.ModifiedOn = System.DateTime.Now.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 string setPostMethodUrl = "https://welritec-api.example/api/Cities";
                 City response = await _genericRepository.PostAsyncSingleCity<City>(city, setPostMethodUrl);
                 City MyCity = response;

@@ -56,7 +56,7 @@ namespace JalneTix.ViewModels
             set
             {
                 _JointUserListAll = value;
-                RaisePropertyChanged(() => JointUserList);
+                RaisePropertyChanged(() => JointUserListAll);
 
             }
         }
@@ -257,7 +257,11 @@ new Command(SubmitButtonAsync);
                     }
                     UserDialogs.Instance.HideLoading();
                 }
-                catch (Exception) { }
+                catch (Exception)
+                {
+                    UserDialogs.Instance.HideLoading();
+                    UserDialogs.Instance.Alert("Something went wrong, Please check you have an active Internet connection.Then try again.", "Alert", "Ok");
+                }
             }
             else
             {

@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using JalneTix.Constants;
 using JalneTix.ViewModels;
 using Phone;
+using Xamarin.Essentials;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -55,6 +57,35 @@ namespace JalneTix.Tests
             return alerts;
         }
         int seen;
+
+        /// <summary>Runs the steps while the app's server address points at a closed port.</summary>
+        public void WithServerDown(Action steps)
+        {
+            var address = AppSettings.ApiBaseUrl;
+            AppSettings.ApiBaseUrl = "http://127.0.0.1:1";
+            try
+            {
+                steps();
+            }
+            finally
+            {
+                AppSettings.ApiBaseUrl = address;
+            }
+        }
+
+        /// <summary>Runs the steps while the phone reports a position from a mock provider.</summary>
+        public void WithMockPosition(Action steps)
+        {
+            Geolocation.LocationOverride = new Location(19.0, 72.0) { IsFromMockProvider = true };
+            try
+            {
+                steps();
+            }
+            finally
+            {
+                Geolocation.LocationOverride = null;
+            }
+        }
 
         /// <summary>Signs in with a registered mobile through the sign-in and Confirm OTP pages.</summary>
         public void SignIn(string mobile)

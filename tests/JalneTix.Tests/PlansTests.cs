@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using JalneTix.Constants;
 using JalneTix.Models;
 using JalneTix.Services;
 using JalneTix.ViewModels;
@@ -51,16 +50,7 @@ namespace JalneTix.Tests
                 run.Tap("[switch off]");
                 run.Type("Search Here", "a");
                 run.Tap("[switch off]");
-                var address = AppSettings.ApiBaseUrl;
-                AppSettings.ApiBaseUrl = "http://127.0.0.1:1";
-                try
-                {
-                    run.Tap("Submit");
-                }
-                finally
-                {
-                    AppSettings.ApiBaseUrl = address;
-                }
+                run.WithServerDown(() => run.Tap("Submit"));
                 Assert.Contains("[Alert] Alert: Something went wrong, Please check you have an active Internet connection.Then try again.", run.Alerts());
                 Assert.Empty(run.Host.Errors);
 

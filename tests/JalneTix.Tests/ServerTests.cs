@@ -109,16 +109,7 @@ namespace JalneTix.Tests
                 run.Tap("PUNCH IN");
                 run.Tap("REPORTS");
                 run.Tap("ADD TEAM TOUR PLANS");
-                var address = AppSettings.ApiBaseUrl;
-                AppSettings.ApiBaseUrl = "http://127.0.0.1:1";
-                try
-                {
-                    run.Tap("[entry]");
-                }
-                finally
-                {
-                    AppSettings.ApiBaseUrl = address;
-                }
+                run.WithServerDown(() => run.Tap("[entry]"));
                 Assert.Contains("[Alert] Alert: Something went wrong, Please check you have an active Internet connection.Then try again.", run.Alerts());
                 Assert.Empty(run.Host.Errors);
                 run.Host.Do("back");

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using JalneTix.Constants;
 using JalneTix.Models;
 using JalneTix.Services;
 using JalneTix.ViewModels;
@@ -9,7 +8,6 @@ using Phone;
 using Plugin.Connectivity;
 using Plugin.LatestVersion;
 using Realms;
-using Xamarin.Essentials;
 using Xunit;
 
 namespace JalneTix.Tests
@@ -159,19 +157,13 @@ namespace JalneTix.Tests
                 run.Tap("RETRY");
                 Assert.DoesNotContain("RETRY", run.Screen);
 
-                var address = AppSettings.ApiBaseUrl;
-                AppSettings.ApiBaseUrl = "http://127.0.0.1:1";
-                try
+                run.WithServerDown(() =>
                 {
                     run.Host.Do("menu");
                     run.Tap("Home");
                     run.Alerts();
                     run.Tap("SCHEDULE");
-                }
-                finally
-                {
-                    AppSettings.ApiBaseUrl = address;
-                }
+                });
                 Assert.Contains("[Alert] Alert: Looks like you have not punched in, Please punch in first.", run.Alerts());
             }
         }
@@ -208,16 +200,7 @@ namespace JalneTix.Tests
                 run.Tap("PUNCH OUT");
                 Assert.Contains("[Alert] Alert: Looks like you have not punched in, Please punch in first.", run.Alerts());
 
-                var address = AppSettings.ApiBaseUrl;
-                AppSettings.ApiBaseUrl = "http://127.0.0.1:1";
-                try
-                {
-                    run.Tap("PUNCH OUT");
-                }
-                finally
-                {
-                    AppSettings.ApiBaseUrl = address;
-                }
+                run.WithServerDown(() => run.Tap("PUNCH OUT"));
                 Assert.Contains("[Alert] Alert: Something went wrong, Please check you have an active internet connection.Then try again.", run.Alerts());
                 Assert.Empty(run.Host.Errors);
 
@@ -257,17 +240,11 @@ namespace JalneTix.Tests
                 Assert.StartsWith("You have signed out successfully at ", run.Page<PunchInOutPageViewModel>().SignText);
                 Assert.Contains(api.GetListAsyncList<Attendance>(Api + "Attendance/isSignIn?Userid=101").Result, a => a.IsSignOut && a.SignOutLng == "72.8777");
 
-                var address = AppSettings.ApiBaseUrl;
-                AppSettings.ApiBaseUrl = "http://127.0.0.1:1";
-                try
+                run.WithServerDown(() =>
                 {
                     run.Host.Do("menu");
                     run.Tap("Attendance");
-                }
-                finally
-                {
-                    AppSettings.ApiBaseUrl = address;
-                }
+                });
                 Assert.Contains("[Alert] Alert: Something went wrong, Please check you have an active internet connection.Then try again.", run.Alerts());
                 Assert.Empty(run.Host.Errors);
             }
@@ -279,16 +256,11 @@ namespace JalneTix.Tests
             using (var run = new PhoneRun())
             {
                 run.SignIn("9000000001");
-                Geolocation.LocationOverride = new Location(19.0, 72.0) { IsFromMockProvider = true };
-                try
+                run.WithMockPosition(() =>
                 {
                     run.Host.Do("menu");
                     run.Tap("Attendance");
-                }
-                finally
-                {
-                    Geolocation.LocationOverride = null;
-                }
+                });
                 Assert.Contains(run.Alerts(), a => a.StartsWith("[Alert] Alert - Mock Location Detected"));
                 Assert.Empty(new GenericRepository().GetListAsyncList<Attendance>(Api + "Attendance/isSignIn?Userid=101").Result);
             }

@@ -5,7 +5,6 @@ using JalneTix.Models;
 using JalneTix.Services;
 using JalneTix.ViewModels;
 using Realms;
-using Xamarin.Essentials;
 using Xunit;
 
 namespace JalneTix.Tests
@@ -25,15 +24,7 @@ namespace JalneTix.Tests
         /// <summary>Taps the control while the phone reports a mock position.</summary>
         static void TapWithMockPosition(PhoneRun run, string text)
         {
-            Geolocation.LocationOverride = new Location(19.0, 72.0) { IsFromMockProvider = true };
-            try
-            {
-                run.Tap(text);
-            }
-            finally
-            {
-                Geolocation.LocationOverride = null;
-            }
+            run.WithMockPosition(() => run.Tap(text));
             Assert.Contains(run.Alerts(), a => a.StartsWith("[Alert] Alert - Mock Location Detected"));
         }
 

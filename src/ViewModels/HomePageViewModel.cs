@@ -287,18 +287,17 @@ namespace JalneTix.ViewModels
 		/// Verified plans open read-only details. Unverified ones open the page that records the
 		/// visit.
 		/// </summary>
-		public void ListTapped(TourPlan obj)
+		public void ListTapped(TourPlan tourPlan)
 		{
-			TourPlan touritem = obj;
 			if (punchedIn)
 			{
-				if (touritem.IsVerified == false)
+				if (tourPlan.IsVerified == false)
 				{
-					_navigationservice.NavigateToAsync<AddVisitsDetailsViewModel>(touritem);
+					_navigationservice.NavigateToAsync<AddVisitsDetailsViewModel>(tourPlan);
 				}
 				else
 				{
-					_navigationservice.NavigateToAsync<ShowVisitsDetailsViewModel>(touritem);
+					_navigationservice.NavigateToAsync<ShowVisitsDetailsViewModel>(tourPlan);
 				}
 			}
 			else
@@ -507,9 +506,8 @@ namespace JalneTix.ViewModels
 		/// not position, so this still works after SCHEDULE is removed. Only the leave page
 		/// receives the tapped item.
 		/// </summary>
-		public void HomeListCommand(HomeList obj)
+		public void HomeListCommand(HomeList homeList)
 		{
-			HomeList homeList = obj;
 			if (punchedIn)
 			{
 				if (homeList.Id == 1)
@@ -629,16 +627,16 @@ namespace JalneTix.ViewModels
 								homeLists.RemoveAt(0);
 								string uri = "https://welritec-api.example/api/CallDetails/Get3ByUserId?UserId=" + myUser.EmployeeId;
 
-								var tourPlanData = await _genericRepository.GetAsyncList<CallDetail>(uri);
+								var recentCalls = await _genericRepository.GetAsyncList<CallDetail>(uri);
 								UserDialogs.Instance.HideLoading();
-								if (tourPlanData != null && tourPlanData.Count > 0)
+								if (recentCalls != null && recentCalls.Count > 0)
 								{
 									MainListIsVisible = false;
 									MainListIsVisibleB = true;
 									AddTPStackIsVisible = false;
 									AddUNSCBVisible = true;
 									ErrorStackIsVisible = false;
-									CallDetailsList = tourPlanData;
+									CallDetailsList = recentCalls;
 									UserDialogs.Instance.HideLoading();
 								}
 								else
@@ -746,16 +744,16 @@ namespace JalneTix.ViewModels
 							homeLists.RemoveAt(0);
 							string uri = "https://welritec-api.example/api/CallDetails/Get3ByUserId?UserId=" + myUser.EmployeeId;
 
-							var tourPlanData = await _genericRepository.GetAsyncList<CallDetail>(uri);
+							var recentCalls = await _genericRepository.GetAsyncList<CallDetail>(uri);
 							UserDialogs.Instance.HideLoading();
-							if (tourPlanData != null && tourPlanData.Count > 0)
+							if (recentCalls != null && recentCalls.Count > 0)
 							{
 								MainListIsVisible = false;
 								MainListIsVisibleB = true;
 								AddTPStackIsVisible = false;
 								AddUNSCBVisible = true;
 								ErrorStackIsVisible = false;
-								CallDetailsList = tourPlanData;
+								CallDetailsList = recentCalls;
 								UserDialogs.Instance.HideLoading();
 							}
 							else
@@ -803,10 +801,10 @@ namespace JalneTix.ViewModels
 						// DateTime equals today's dd/MM/yyyy string is reused, as no later punch
 						// changes it. Otherwise every cached record is removed and today's records
 						// are fetched again.
-						var localAttendence = localAttendance.Where(x => x.DateTime == TodayDate && x.IsSignOut).ToList();
-						if (localAttendence.Count > 0)
+						var signedOutToday = localAttendance.Where(x => x.DateTime == TodayDate && x.IsSignOut).ToList();
+						if (signedOutToday.Count > 0)
 						{
-							attendances = localAttendence;
+							attendances = signedOutToday;
 						}
 						else
 						{
@@ -825,9 +823,7 @@ namespace JalneTix.ViewModels
 
 							UserDialogs.Instance.ShowLoading("Fetching Punch In/Out info. Please Wait", MaskType.Black);
 							string uri = "https://welritec-api.example/api/Attendance/isSignIn?Userid=" + myUser.EmployeeId;
-							var result = await _genericRepository.GetListAsyncList<Attendance>(uri);
-
-							List<Attendance> attedanceResult = result;
+							List<Attendance> attedanceResult = await _genericRepository.GetListAsyncList<Attendance>(uri);
 							if (attedanceResult != null && attedanceResult.Count > 0)
 							{
 								realmDB.Write(() =>
@@ -900,7 +896,6 @@ namespace JalneTix.ViewModels
 					}
 					catch (PermissionException pEx)
 					{
-						var a = pEx.Message;
 						UserDialogs.Instance.HideLoading();
 						UserDialogs.Instance.Alert("Permission Denied by user, please grant the location permission and try again.", "Permission Not Granted.", "Ok");
 					}
@@ -1067,7 +1062,6 @@ namespace JalneTix.ViewModels
 					}
 					catch (PermissionException pEx)
 					{
-						var a = pEx.Message;
 						UserDialogs.Instance.HideLoading();
 						UserDialogs.Instance.Alert("Permission Denied by user, please grant the location permission and try again.", "Permission Not Granted.", "Ok");
 					}
@@ -1171,7 +1165,6 @@ namespace JalneTix.ViewModels
 				}
 				catch (PermissionException pEx)
 				{
-					var a = pEx.Message;
 					UserDialogs.Instance.HideLoading();
 					UserDialogs.Instance.Alert("Permission Denied by user, please grant the location permission and try again.", "Permission Not Granted.", "Ok");
 				}

@@ -107,8 +107,8 @@ namespace JalneTix.ViewModels
             await CrossMedia.Current.Initialize();
             // A new Guid per call gives each photo its own file name in WheelmanImages, so earlier
             // captures are not overwritten.
-            Guid gui; gui = Guid.NewGuid();
-            string FileName = "NamePOImage" + gui.ToString() + ".jpg";
+            Guid guid = Guid.NewGuid();
+            string FileName = "NamePOImage" + guid.ToString() + ".jpg";
             byte[] byte_pic = null;
             Attendances = data as Models.Attendance;
 
@@ -261,12 +261,10 @@ namespace JalneTix.ViewModels
                             }
                             else
                             {
-                                // The new object is discarded. Sign-out fields are written onto
-                                // the record that was passed in, so its sign-in fields go out
-                                // unchanged in the same post and the caller's object is changed
-                                // too.
-                                Models.Attendance attendance = new Models.Attendance();
-                                attendance = Attendances;
+                                // Sign-out fields are written onto the record that was passed
+                                // in, so its sign-in fields go out unchanged in the same post and
+                                // the caller's object is changed too.
+                                Models.Attendance attendance = Attendances;
                                 attendance.DateTime = TodayDate;
                                 // Current-culture format. A value such as "07/09/yyyy 3:05:09 PM"
                                 // splits on spaces into date, time and designator.
@@ -419,7 +417,6 @@ namespace JalneTix.ViewModels
             }
             catch (PermissionException pEx)
             {
-                var err = pEx.Message;
                 UserDialogs.Instance.HideLoading();
 
                 UserDialogs.Instance.Alert("Permission Denied by user, please grant the location permission and try again.", "Permission Not Granted.", "Ok");

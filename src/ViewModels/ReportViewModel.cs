@@ -35,20 +35,19 @@ namespace JalneTix.ViewModels
         /// Ids 1 to 6 map to fixed pages, and only the holiday page receives the tapped item. Any
         /// other Id does nothing.
         /// </summary>
-        public void HomeListCommand(HomeList obj) //Has to be public because it is for Command Binding
+        public void HomeListCommand(HomeList homeList) //Has to be public because it is for Command Binding
         {
-            HomeList temp = obj as HomeList;
-            if (temp.Id == 1)
+            if (homeList.Id == 1)
                 _navigationservice.NavigateToAsync<AllReportViewModel>();
-            else if (temp.Id == 2)
+            else if (homeList.Id == 2)
                 _navigationservice.NavigateToAsync<ApprovedLeavesViewModel>();
-            else if (temp.Id == 3)
+            else if (homeList.Id == 3)
                 _navigationservice.NavigateToAsync<CallReportsViewModel>();
-            else if (temp.Id == 4)
-                _navigationservice.NavigateToAsync<HolidayViewModel>(temp);
-            else if (temp.Id == 5)
+            else if (homeList.Id == 4)
+                _navigationservice.NavigateToAsync<HolidayViewModel>(homeList);
+            else if (homeList.Id == 5)
                 _navigationservice.NavigateToAsync<EditTourPlansViewModel>();
-            else if (temp.Id == 6)
+            else if (homeList.Id == 6)
                 _navigationservice.NavigateToAsync<EmployeeCallReportsViewModel>();
         }
         public ReportViewModel(INavigationService navigationService, IGenericRepository genericRepository)

@@ -318,14 +318,13 @@ namespace JalneTix.ViewModels
                 return new Xamarin.Forms.Command<TourPlan>(ListTapped);
             }
         }
-        public void ListTapped(TourPlan obj)
+        public void ListTapped(TourPlan tourPlan)
         {
-            var MyValue = obj as TourPlan;
             // Only cities not yet verified open the add-city screen; tapping a verified one does
             // nothing.
-            if (MyValue.IsVerified == false)
+            if (tourPlan.IsVerified == false)
             {
-                _navigationservice.NavigateToAsync<AddNewCityViewModel>(MyValue);
+                _navigationservice.NavigateToAsync<AddNewCityViewModel>(tourPlan);
             }
         }
 
@@ -339,10 +338,10 @@ namespace JalneTix.ViewModels
         }
         public void CityFocused(object obj)
         {
-            TourPlan MyContext = new TourPlan();
+            TourPlan tourPlan = new TourPlan();
             // The city picker gets a new tour plan carrying only today's date.
-            MyContext.Date = TodayDateString;
-            _navigationservice.NavigateToAsync<SelectUnscheduleCityViewModel>(MyContext);
+            tourPlan.Date = TodayDateString;
+            _navigationservice.NavigateToAsync<SelectUnscheduleCityViewModel>(tourPlan);
         }
 
 
@@ -520,12 +519,12 @@ namespace JalneTix.ViewModels
                                 if (IsNextCallDateSet == true)
                                 {
                                     
-                                    ObservableCollection<TourPlan> MyList = new ObservableCollection<TourPlan>();
+                                    ObservableCollection<TourPlan> followUpPlans = new ObservableCollection<TourPlan>();
 
                                     // The follow-up visit reuses the city, client and contact
                                     // details of the current tour plan, with its date taken from
                                     // CallDetails.NextCall in dd/MM/yyyy form.
-                                    MyList.Add(new TourPlan
+                                    followUpPlans.Add(new TourPlan
                                     {
                                         UserId = UserDetails.FirstOrDefault().EmployeeId,
                                         CityId = TodayTourPlan.CityId,
@@ -549,7 +548,7 @@ namespace JalneTix.ViewModels
 
 
                                     var ServiceUrl = "https://welritec-api.example/api/TourPlan/PostTour";
-                                    await _genericRepository.PutTourPlanAsync<TourPlan>(MyList, ServiceUrl);
+                                    await _genericRepository.PutTourPlanAsync<TourPlan>(followUpPlans, ServiceUrl);
 
                                 }
                                 await _navigationservice.NavigateToAsync<MainViewModel>();
@@ -647,8 +646,7 @@ namespace JalneTix.ViewModels
                 {
                     UserDialogs.Instance.ShowLoading("loading, Please Wait", MaskType.Clear);
                     string serviceUrlJointCall = "https://welritec-api.example/api/UserMappings?id=" + UserDetails.EmployeeId.ToString() + "&level=" + UserDetails.level;
-                    var tempUserMapping = await _genericRepository.GetListAsyncList<UserMapping>(serviceUrlJointCall);
-                    UMresult = tempUserMapping;
+                    UMresult = await _genericRepository.GetListAsyncList<UserMapping>(serviceUrlJointCall);
                     if (UMresult.Count > 0)
                     {
                         RealmDb.Write(() => {
@@ -679,15 +677,15 @@ namespace JalneTix.ViewModels
                 if (data != null)
                 {
 
-                    // Expects a TourPlan; any other type makes dataMapp null and the next lines
+                    // Expects a TourPlan; any other type makes tourPlan null and the next lines
                     // throw.
-                    var dataMapp = data as TourPlan;
-                    TodayTourPlan = dataMapp;
+                    var tourPlan = data as TourPlan;
+                    TodayTourPlan = tourPlan;
                     City1.Value = TodayTourPlan.CityName;
-                    Clients.Value = dataMapp.ClientName;
+                    Clients.Value = tourPlan.ClientName;
                     // Only the id is copied; the joint-call picker still has to be chosen by the
                     // user to set SelectedJointCallName.
-                    JointCallId = dataMapp.JoinUserId;
+                    JointCallId = tourPlan.JoinUserId;
                 }
             }
             else

@@ -177,15 +177,13 @@ namespace JalneTix.ViewModels
             get { return new Command<TourPlan>(ListTapped); }
         }
 
-        public void ListTapped(TourPlan obj)
+        public void ListTapped(TourPlan tourPlan)
         {
-            var tapped = obj;
-            
 
             // Only unverified tour plans open AddNewCityViewModel; verified ones do nothing.
-            if (tapped.IsVerified == false)
+            if (tourPlan.IsVerified == false)
             {
-                _navigationservice.NavigateToAsync<AddNewCityViewModel>(tapped);
+                _navigationservice.NavigateToAsync<AddNewCityViewModel>(tourPlan);
             }
         }
 
@@ -274,30 +272,28 @@ namespace JalneTix.ViewModels
                 CallDetails.IsVerified = true;
                 try
                 {
-                    var user = UserDb;
-
-                    // The accuracy name is read from user.Address. Empty or unrecognised values
+                    // The accuracy name is read from UserDb.Address. Empty or unrecognised values
                     // fall back to Medium.
                     GeolocationAccuracy accuracy = GeolocationAccuracy.Medium;
-                    if (string.IsNullOrEmpty(user.Address) == false)
+                    if (string.IsNullOrEmpty(UserDb.Address) == false)
                     {
-                        if (user.Address == "Default")
+                        if (UserDb.Address == "Default")
                         {
                             accuracy = GeolocationAccuracy.Default;
                         }
-                        else if (user.Address == "Best")
+                        else if (UserDb.Address == "Best")
                         {
                             accuracy = GeolocationAccuracy.Best;
                         }
-                        else if (user.Address == "High")
+                        else if (UserDb.Address == "High")
                         {
                             accuracy = GeolocationAccuracy.High;
                         }
-                        else if (user.Address == "Low")
+                        else if (UserDb.Address == "Low")
                         {
                             accuracy = GeolocationAccuracy.Low;
                         }
-                        else if (user.Address == "Lowest")
+                        else if (UserDb.Address == "Lowest")
                         {
                             accuracy = GeolocationAccuracy.Lowest;
                         }
@@ -339,10 +335,10 @@ namespace JalneTix.ViewModels
 
                             string baseUrl = "https://welritec-api.example/api/CallDetails";
                             UserDialogs.Instance.ShowLoading("Loading, Please Wait", MaskType.Clear);
-                            var newUser = await _genericRepository.PostAsyncSingle<CallDetail>(CallDetails, baseUrl);
+                            var savedCall = await _genericRepository.PostAsyncSingle<CallDetail>(CallDetails, baseUrl);
                             // A non-zero Id in the response is treated as the visit being saved.
                             // Only then is the tour plan request sent and the screen left.
-                            if (newUser.Id != 0)
+                            if (savedCall.Id != 0)
                             {
                                 ObservableCollection<TourPlan> tourPlan = new ObservableCollection<TourPlan>();
                                 // With no follow-up date, the collection stays empty and
@@ -404,7 +400,6 @@ namespace JalneTix.ViewModels
                 }
                 catch (Xamarin.Essentials.PermissionException pEx)
                 {
-                    var ed = pEx.Message;
                     UserDialogs.Instance.HideLoading();
                     UserDialogs.Instance.Alert("Permission Denied by user, please grant the location permission and try again.", "Permission Not Granted.", "Ok");
                 }
@@ -486,12 +481,12 @@ namespace JalneTix.ViewModels
                     // The joint-call candidates depend on both the employee id and the level.
                     var uri = "https://welritec-api.example/api/UserMappings?id=" + UserDb.EmployeeId.ToString()+ "&level="+UserDb.level;
 
-                    ObservableCollection<UserMapping> Cities = await _genericRepository.GetAsyncList<UserMapping>(uri);
+                    ObservableCollection<UserMapping> userMappings = await _genericRepository.GetAsyncList<UserMapping>(uri);
                     // An empty list hides the joint-call picker, so SelectedJointCallName stays
                     // null and no JointUserId is sent.
-                    if (Cities.Count != 0)
+                    if (userMappings.Count != 0)
                     {
-                        JointUserList = Cities.ToList();
+                        JointUserList = userMappings.ToList();
                         IsJointCallVisible = true;
                         IsJointTrue = true;
                     }

@@ -127,9 +127,9 @@ namespace JalneTix.ViewModels
                 if (SearchEntryText.Length > 0)
                 {
                     List<City> SearchListItems = new List<City>();
-                    var temp = citiesListAll.Where(x => x.Name.ToLower().Contains(SearchEntryText.ToLower())).ToList();
+                    var matches = citiesListAll.Where(x => x.Name.ToLower().Contains(SearchEntryText.ToLower())).ToList();
                     SearchList = new List<City>();
-                    foreach (var item in temp)
+                    foreach (var item in matches)
                     {
                         SearchList.Add(item);
                     }
@@ -191,9 +191,8 @@ namespace JalneTix.ViewModels
                 // TodayDateString is set by getData in dd/MM/yyyy form, so day 5 of month 3 gives
                 // "05/03/" followed by the four-digit year.
                 NewCity.CreatedOn = TodayDateString;
-                var ApplyingCity = "https://welritec-api.example/api/Cities";
-                var AddCity = await _genericRepository.PostAsyncSingleCity<City>(NewCity, ApplyingCity);
-                var MyCity = AddCity as City;
+                var url = "https://welritec-api.example/api/Cities";
+                var MyCity = await _genericRepository.PostAsyncSingleCity<City>(NewCity, url);
                 // A non-zero Id means the server stored the city, and only then is it written to
                 // Realm.
                 if (MyCity.Id != 0)
@@ -236,20 +235,19 @@ namespace JalneTix.ViewModels
         #endregion
         public async Task getData(object data)
         {
-            var DatenowDay = DateTime.Today;
-            var DatenowDay1 = DatenowDay.Day.ToString("00");
-            var DatenowMonth = DatenowDay.Month.ToString("00");
-            var DatenowYear = DatenowDay.Year.ToString();
+            var today = DateTime.Today;
+            var DatenowDay = today.Day.ToString("00");
+            var DatenowMonth = today.Month.ToString("00");
+            var DatenowYear = today.Year.ToString();
             // Day and month are zero-padded to two digits.
-            TodayDateString = DatenowDay1 + "/" + DatenowMonth + "/" + DatenowYear;
+            TodayDateString = DatenowDay + "/" + DatenowMonth + "/" + DatenowYear;
 
             var MyType = data.GetType();
             var realmDB = Realm.GetInstance();
             var user = realmDB.All<UserLogin>().FirstOrDefault();
             LastPageViewModel = MyType.Name;
-            var clients = data as Clients;
             tourPlan = null;
-            MyClients = clients;
+            MyClients = data as Clients;
             // The shared client object leaves this page carrying this Message.
             MyClients.Message = "AddingTourPlan";
 

@@ -461,8 +461,7 @@ namespace JalneTix.ViewModels
                             // alert.
                             AddClient.CityId = Convert.ToInt32(CityId);
 
-                            var result = await _genericRepository.PostAsyncSingle<Clients>(AddClient, url);
-                            var thisClient = result as Clients;
+                            var thisClient = await _genericRepository.PostAsyncSingle<Clients>(AddClient, url);
                             // The loading dialog is hidden before the Id check, so every outcome
                             // after the post leaves it closed; the catch hides it again for
                             // failures thrown before this point.

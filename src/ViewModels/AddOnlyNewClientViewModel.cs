@@ -238,7 +238,7 @@ namespace JalneTix.ViewModels
         public void FocusedCity()
         {
             var realmDB = Realms.Realm.GetInstance();
-            var _localClient = realmDB.All<Models.UserLogin>().ToList();
+            var userLogins = realmDB.All<Models.UserLogin>().ToList();
             if (ValidateUserFName() && ValidateUserLName() && ValidateMobile())
             {
                
@@ -260,8 +260,8 @@ namespace JalneTix.ViewModels
                 AddClient.IsApproved = "yes";
                 // The first stored UserLogin is taken as the signed-in employee. It supplies both
                 // UserId and OrganisationId.
-                AddClient.UserId =  _localClient.FirstOrDefault().EmployeeId.ToString();
-                AddClient.OrganisationId = Convert.ToInt32(_localClient.FirstOrDefault().OrganisationId);
+                AddClient.UserId =  userLogins.FirstOrDefault().EmployeeId.ToString();
+                AddClient.OrganisationId = Convert.ToInt32(userLogins.FirstOrDefault().OrganisationId);
                 _navigationservice.NavigateToAsync<AddNewCityViewModel>(AddClient);
             }
         }
@@ -406,7 +406,7 @@ namespace JalneTix.ViewModels
                             Acr.UserDialogs.UserDialogs.Instance.ShowLoading("Adding Client, Please Wait", Acr.UserDialogs.MaskType.Black);
                             var uri = "https://welritec-api.example/api/Client";
                             var realmDB = Realms.Realm.GetInstance();
-                            var _localClient = realmDB.All<Models.UserLogin>().ToList();
+                            var userLogins = realmDB.All<Models.UserLogin>().ToList();
                             AddClient.Email = Email.Value;
                             AddClient.FName = FName.Value;
                             AddClient.LName = LName.Value;
@@ -427,11 +427,11 @@ namespace JalneTix.ViewModels
                             // The format is day first on a 12-hour clock with an AM/PM marker, in
                             // device local time and the current culture.
                             AddClient.CreatedOn = DateTime.Now.ToString("dd/MM/yyyy h:mm tt");
-                            AddClient.UserId = _localClient.FirstOrDefault().EmployeeId.ToString();
+                            AddClient.UserId = userLogins.FirstOrDefault().EmployeeId.ToString();
                             // The creating employee is recorded as both the owner and the creator
                             // of the client.
-                            AddClient.CreatedBy = _localClient.FirstOrDefault().EmployeeId.ToString();
-                            AddClient.OrganisationId = Convert.ToInt32(_localClient.FirstOrDefault().OrganisationId);
+                            AddClient.CreatedBy = userLogins.FirstOrDefault().EmployeeId.ToString();
+                            AddClient.OrganisationId = Convert.ToInt32(userLogins.FirstOrDefault().OrganisationId);
                             // A null CityId converts to 0. Non-numeric text throws, and the catch
                             // below reports it as an alert.
                             AddClient.CityId = Convert.ToInt32(CityId);

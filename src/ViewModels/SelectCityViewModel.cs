@@ -186,11 +186,11 @@ namespace JalneTix.ViewModels
             {
                 if (SearchEntryText.Length > 0)
                 {
-                    List<City> ListOfPost = citiesListAll.Where(x => x.Name.ToLower().Contains(SearchEntryText.ToLower())).ToList();
+                    List<City> matches = citiesListAll.Where(x => x.Name.ToLower().Contains(SearchEntryText.ToLower())).ToList();
                     SearchList = new List<City>();
-                    foreach (City PostListDR in ListOfPost)
+                    foreach (City city in matches)
                     {
-                        SearchList.Add(PostListDR);
+                        SearchList.Add(city);
                     }
 
                     // A fresh list is assigned so the CitiesList setter raises the change
@@ -218,13 +218,13 @@ namespace JalneTix.ViewModels
         /// </summary>
         public async void ButtonAddCityAsync()
         {
-            PromptConfig value = new PromptConfig();
-            value.Placeholder = "Enter New City";
-            value.InputType = InputType.Name;
-            value.AndroidStyleId = 1;
-            value.OkText = "Add";
-            value.Title = "Apply New City";
-            var pResult = await UserDialogs.Instance.PromptAsync(value);
+            PromptConfig promptConfig = new PromptConfig();
+            promptConfig.Placeholder = "Enter New City";
+            promptConfig.InputType = InputType.Name;
+            promptConfig.AndroidStyleId = 1;
+            promptConfig.OkText = "Add";
+            promptConfig.Title = "Apply New City";
+            var pResult = await UserDialogs.Instance.PromptAsync(promptConfig);
             if (pResult.Ok && !string.IsNullOrWhiteSpace(pResult.Text))
             {
                 City city = new City();
@@ -316,16 +316,15 @@ namespace JalneTix.ViewModels
             if (type.Name == "TourPlan")
             {
                 LastPageViewModel = type.Name;
-                var ob = data as TourPlan;
+                var plan = data as TourPlan;
                 MyClients = null;
-                tourPlan.Date = ob.Date;
+                tourPlan.Date = plan.Date;
             }
             else if (type.Name == "Clients")
             {
                 LastPageViewModel = type.Name;
-                var obj1 = data as Clients;
                 tourPlan = null;
-                MyClients = obj1;
+                MyClients = data as Clients;
                 // Marks the client object so the form it returns to can tell it came back from
                 // here.
                 MyClients.Message = "AddingTourPlan";
@@ -333,18 +332,16 @@ namespace JalneTix.ViewModels
             else if (type.Name == "EmployeeClients")
             {
                 LastPageViewModel = type.Name;
-                var obj1 = data as EmployeeClients;
                 tourPlan = null;
                 MyClients = null;
-                MyEmployeeClients = obj1;
+                MyEmployeeClients = data as EmployeeClients;
                 MyEmployeeClients.Message = "AddingEmployeeTourPlan";
             }
             else if (type.Name == "EmployeeTourPlan")
             {
                 LastPageViewModel = type.Name;
-                var obj2 = data as EmployeeTourPlan;
                 MyClients = null;
-                EmployeetourPlan = obj2;
+                EmployeetourPlan = data as EmployeeTourPlan;
             }
 
             var CityList = realmDB.All<City>().ToList();

@@ -79,15 +79,13 @@ new Command(SearchData);
             {
                 if (SearchEntryText.Length > 0)
                 {
-                    List<Models.City> SearchList = new List<Models.City>();
-
-                    SearchList = citiesListAll.Where(x => x.Name.ToLower().Contains(SearchEntryText.ToLower())).ToList();
+                    List<Models.City> matches = citiesListAll.Where(x => x.Name.ToLower().Contains(SearchEntryText.ToLower())).ToList();
                     this.SearchList = new List<Models.City>();
-                    foreach (var item in SearchList)
+                    foreach (var item in matches)
                     {
                         this.SearchList.Add(item);
                     }
-                    CitiesList = new List<Models.City>(SearchList);
+                    CitiesList = new List<Models.City>(matches);
                 }
                 else if (SearchEntryText == string.Empty)
                 {
@@ -155,8 +153,7 @@ new Command(ButtonAddCityAsync);
                 // month.
                 city.ModifiedOn = System.DateTime.Now.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 string setPostMethodUrl = "https://welritec-api.example/api/Cities";
-                City response = await _genericRepository.PostAsyncSingleCity<City>(city, setPostMethodUrl);
-                City MyCity = response;
+                City MyCity = await _genericRepository.PostAsyncSingleCity<City>(city, setPostMethodUrl);
                 // A nonzero Id means the server created the city. The returned object is then
                 // stored in Realm so the local list includes it.
                 if (MyCity.Id != 0)
@@ -196,8 +193,8 @@ new Command(ButtonAddCityAsync);
         /// </summary>
         public async Task getData(object data)
         {
-            TourPlan PopUp = data as TourPlan;
-            tourPlan.Date = PopUp.Date;
+            TourPlan plan = data as TourPlan;
+            tourPlan.Date = plan.Date;
             var realmDB = Realm.GetInstance();
             var userlogin = realmDB.All<UserLogin>().ToList().FirstOrDefault();
             List<Models.City> city = realmDB.All<Models.City>().ToList();

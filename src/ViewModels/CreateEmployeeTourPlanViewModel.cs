@@ -204,8 +204,6 @@ namespace JalneTix.ViewModels
         public void EmployeeFocused(object obj)
         {
 
-            EmployeeTourPlan TourPlanPush = new EmployeeTourPlan();
-
             // Day and month are padded to two digits so the string round-trips through ParseExact
             // in InitializeAsync when the plan comes back.
             var day = Dates.Day.ToString("00");
@@ -213,19 +211,15 @@ namespace JalneTix.ViewModels
             var year = Dates.Year.ToString();
             var date = day + "/" + month + "/" + year;
 
-            // This assignment replaces the fresh instance, so TourPlanPush and MyEmployeeTourplan
-            // are the same object and the date and organisation set below also land on this
-            // screen's plan.
-            TourPlanPush = MyEmployeeTourplan;
-            TourPlanPush.Date = date;
+            MyEmployeeTourplan.Date = date;
 
             var realm = Realm.GetInstance();
             // Organisation comes from the first stored login; with no stored login, user is null
             // and the next line throws.
             UserLogin user = realm.All<UserLogin>().FirstOrDefault();
-            TourPlanPush.OrganisationId = Convert.ToInt32(user.OrganisationId);
+            MyEmployeeTourplan.OrganisationId = Convert.ToInt32(user.OrganisationId);
 
-            _navigationservice.NavigateToAsync<SelectEmployeeViewModel>(TourPlanPush);
+            _navigationservice.NavigateToAsync<SelectEmployeeViewModel>(MyEmployeeTourplan);
         }
 
         public ICommand ClientFocusedCommand => new Command(ClientFocused);
@@ -238,12 +232,12 @@ namespace JalneTix.ViewModels
                 var realm = Realm.GetInstance();
                 // Organisation and creator are read from the stored login each time the client
                 // screen opens, so they follow whoever is logged in now.
-                UserLogin u = realm.All<UserLogin>().FirstOrDefault();
+                UserLogin user = realm.All<UserLogin>().FirstOrDefault();
 
-                MyEmployeeTourplan.OrganisationId = Convert.ToInt32(u.OrganisationId);
+                MyEmployeeTourplan.OrganisationId = Convert.ToInt32(user.OrganisationId);
                 // Every plan sent on to client selection is marked verified.
                 MyEmployeeTourplan.IsVerified = true;
-                MyEmployeeTourplan.CreatedBy = u.EmployeeId.ToString();
+                MyEmployeeTourplan.CreatedBy = user.EmployeeId.ToString();
 
                 var day = Dates.Day.ToString("00");
                 var month = Dates.Month.ToString("00");
@@ -289,8 +283,7 @@ namespace JalneTix.ViewModels
             // Dates at its default.
             if (data != null)
             {
-                EmployeeTourPlan x = data as EmployeeTourPlan;
-                MyEmployeeTourplan = x;
+                MyEmployeeTourplan = data as EmployeeTourPlan;
 
                 // The date travels between screens as a "dd/MM/yyyy" string; parsing with the
                 // invariant culture must match the zero-padded format built in EmployeeFocused and

@@ -122,11 +122,11 @@ namespace JalneTix.ViewModels
         {
             if (ValidateCity() && MyTourPlan.CityId != 0)
             {
-                UserLogin u = Realm.GetInstance().All<UserLogin>().FirstOrDefault();
+                UserLogin user = Realm.GetInstance().All<UserLogin>().FirstOrDefault();
 
-                MyTourPlan.UserId = u.EmployeeId;
-                MyTourPlan.OrganisationId = Convert.ToInt32(u.OrganisationId);
-                MyTourPlan.CreatedBy = u.EmployeeId.ToString();
+                MyTourPlan.UserId = user.EmployeeId;
+                MyTourPlan.OrganisationId = Convert.ToInt32(user.OrganisationId);
+                MyTourPlan.CreatedBy = user.EmployeeId.ToString();
                 MyTourPlan.Date = DateString();
 
                 await _navigationservice.NavigateToAsync<SelectClientViewModel>(MyTourPlan);

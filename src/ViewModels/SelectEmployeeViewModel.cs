@@ -111,10 +111,8 @@ new Command(SearchData);
             {
                 if (SearchEntryText.Length > 0)
                 {
-                    List<UserMapping> SearchList = new List<UserMapping>();
                     // Every entry needs a non-null Cl, because ToLower is called on each one.
-                    SearchList = JointUserListAll.Where(x => x.Cl.ToLower().Contains(SearchEntryText.ToLower())).ToList();
-                    JointUserList = SearchList;
+                    JointUserList = JointUserListAll.Where(x => x.Cl.ToLower().Contains(SearchEntryText.ToLower())).ToList();
                 }
                 else if (SearchEntryText == string.Empty)
                 {
@@ -140,9 +138,6 @@ new Command(SearchData);
 
             if (LastViewModel == "TourPlan")
             {
-                TourPlan PopUp = new TourPlan();
-
-                PopUp.Date = tourPlan.Date;
                 // The tourPlan field itself is sent on, so it carries the date stored in
                 // InitializeAsync plus the tapped employee.
                 tourPlan.UserId = employee.UserId;
@@ -151,14 +146,14 @@ new Command(SearchData);
             }
             else if (LastViewModel == "EmployeeTourPlan")
             {
-                EmployeeTourPlan PopUp = new EmployeeTourPlan();
+                EmployeeTourPlan employeePlan = new EmployeeTourPlan();
 
                 // This branch builds a new EmployeeTourPlan from the stored date and the tapped
                 // employee.
-                PopUp.Date = EmployeetourPlan.Date;
-                PopUp.UserId = employee.UserId;
-                PopUp.PendingText = employee.Cl;
-                await _navigationservice.NavigateToAsync<CreateEmployeeTourPlanViewModel>(PopUp);
+                employeePlan.Date = EmployeetourPlan.Date;
+                employeePlan.UserId = employee.UserId;
+                employeePlan.PendingText = employee.Cl;
+                await _navigationservice.NavigateToAsync<CreateEmployeeTourPlanViewModel>(employeePlan);
             }
             else if (LastViewModel == "No")
             {
@@ -209,16 +204,16 @@ new Command(SubmitButtonAsync);
                 if (type.Name == "TourPlan")
                 {
                     LastViewModel = "TourPlan";
-                    TourPlan PopUp = data as TourPlan;
+                    TourPlan plan = data as TourPlan;
                     // Only the date is kept here; the tapped employee supplies the rest.
-                    tourPlan.Date = PopUp.Date;
+                    tourPlan.Date = plan.Date;
                 }
 
                 if (type.Name == "EmployeeTourPlan")
                 {
                     LastViewModel = "EmployeeTourPlan";
-                    EmployeeTourPlan PopUp = data as EmployeeTourPlan;
-                    EmployeetourPlan.Date = PopUp.Date;
+                    EmployeeTourPlan employeePlan = data as EmployeeTourPlan;
+                    EmployeetourPlan.Date = employeePlan.Date;
                 }
 
                 if (type.Name == "CallDetail")

@@ -111,10 +111,8 @@ new Command(SearchData);
             {
                 if (SearchEntryText.Length > 0)
                 {
-                    List<UserMapping> SearchList = new List<UserMapping>();
                     // Each entry needs a non-null Cl, because ToLower is called on it.
-                    SearchList = JointUserListAll.Where(x => x.Cl.ToLower().Contains(SearchEntryText.ToLower())).ToList();
-                    JointUserList = SearchList;
+                    JointUserList = JointUserListAll.Where(x => x.Cl.ToLower().Contains(SearchEntryText.ToLower())).ToList();
                 }
                 else if (SearchEntryText == string.Empty)
                 {
@@ -229,8 +227,7 @@ new Command(SubmitButtonAsync);
         {
             if (data != null)
             {
-                ObservableCollection<TourPlan> PopUp = data as ObservableCollection<TourPlan>;
-                tourPlan = PopUp;
+                tourPlan = data as ObservableCollection<TourPlan>;
                 var realmDB = Realm.GetInstance();
                 var userlogin = realmDB.All<UserLogin>().ToList().FirstOrDefault();
                 if (CrossConnectivity.Current.IsConnected)

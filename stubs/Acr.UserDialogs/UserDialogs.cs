@@ -3,8 +3,8 @@
 //
 // Settings:
 //   UserDialogs.Instance (static, settable) - the dialogs in use. The phone host sets a console
-//     implementation; tests set their own. Left unset, a do-nothing default answers: alerts return
-//     at once, ConfirmAsync gives false, PromptAsync gives Ok = false.
+//     implementation, which the tests also use. Left unset, a do-nothing default answers:
+//     alerts return at once, ConfirmAsync gives false, PromptAsync gives Ok = false.
 using System;
 using System.Threading;
 using System.Threading.Tasks;

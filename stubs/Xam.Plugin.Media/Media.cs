@@ -1,6 +1,6 @@
 // Stand-in for the Xam.Plugin.Media package: the phone's camera.
 // Only what the app calls: CrossMedia.Current.Initialize(), IsCameraAvailable, IsTakePhotoSupported,
-// TakePhotoAsync(StoreCameraMediaOptions) -> MediaFile (Path, GetStream()).
+// TakePhotoAsync(StoreCameraMediaOptions) -> MediaFile (Path).
 // "Taking a photo" writes a small valid blank JPEG (8x8, white) and returns its path.
 //
 // Settings:
@@ -52,9 +52,6 @@ namespace Plugin.Media.Abstractions
         }
 
         public string Path { get; }
-        public string AlbumPath => null;
-
-        public Stream GetStream() => File.OpenRead(Path);
 
         public void Dispose()
         {

@@ -151,8 +151,8 @@ namespace JalneTix.Tests
                 run.Tap("Submit without joint call");
                 Assert.Contains("[Alert] Success: Tour Plan has been added successfully.", run.Alerts());
 
-                var month = DateTime.Today.AddDays(3);
-                var plans = new GenericRepository().GetListAsyncList<TourPlan>(Api + "TourPlan/ByUserIdMonth?id=101&month=" + month.Month + "&year=" + month.Year).Result;
+                var later = DateTime.Today.AddDays(3);
+                var plans = new GenericRepository().GetListAsyncList<TourPlan>(Api + "TourPlan/ByUserIdMonth?id=101&month=" + later.Month + "&year=" + later.Year).Result;
                 Assert.Equal(Day(3), plans.Single().Date);
                 Assert.Equal(3, plans.Single().ClientId);
                 Assert.False(plans.Single().IsVerified);

@@ -21,11 +21,17 @@ namespace JalneTix.Tests
             return api.GetListAsyncList<TourPlan>(Api + "TourPlan/ByUserIdCurrentDate?id=101").Result.Last();
         }
 
-        /// <summary>Taps the control while the phone reports a mock position.</summary>
-        static void TapWithMockPosition(PhoneRun run, string text)
+        /// <summary>
+        /// Sets a follow-up date, has the save refused for a mock position, then turns the follow-up
+        /// off again.
+        /// </summary>
+        static void RefuseSaveWithFollowUp(PhoneRun run, string save, int days)
         {
-            run.WithMockPosition(() => run.Tap(text));
+            run.Tap("[switch off]");
+            run.Type("[date]", Day(days));
+            run.WithMockPosition(() => run.Tap(save));
             Assert.Contains(run.Alerts(), a => a.StartsWith("[Alert] Alert - Mock Location Detected"));
+            run.Tap("[switch on]");
         }
 
         [Fact]
@@ -68,10 +74,7 @@ namespace JalneTix.Tests
                 run.Tap("Dr. Sunita Rao | Mumbai | Pending");
                 run.Type("Call Outcomes", "Neutral");
                 run.Type("Description", "Left samples");
-                run.Tap("[switch off]");
-                run.Type("[date]", Day(4));
-                TapWithMockPosition(run, "Save");
-                run.Tap("[switch on]");
+                RefuseSaveWithFollowUp(run, "Save", 4);
                 run.Tap("Save");
                 Assert.Contains("Dr. Sunita Rao | Mumbai | Completed", run.Screen);
                 Assert.Equal(second.Id + 1, PlanForToday(api).Id);
@@ -124,10 +127,7 @@ namespace JalneTix.Tests
                 run.Tap("Dr. Prakash Joshi");
                 run.Type("Call Outcomes", "Neutral");
                 run.Type("Add description", "Met at the clinic");
-                run.Tap("[switch off]");
-                run.Type("[date]", Day(2));
-                TapWithMockPosition(run, "Submit");
-                run.Tap("[switch on]");
+                RefuseSaveWithFollowUp(run, "Submit", 2);
                 run.Tap("Submit");
 
                 Assert.IsType<HomePageViewModel>(run.Host.BindingContext);

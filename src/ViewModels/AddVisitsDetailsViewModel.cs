@@ -167,7 +167,7 @@ namespace JalneTix.ViewModels
         }
 
         /// <summary>
-        /// Set only during submit when a follow-up date is sent. It decides whether a follow-up
+        /// Set on each submit, true when a follow-up date is sent. It decides whether a follow-up
         /// tour plan is added after the visit is saved.
         /// </summary>
         private bool IsNextCallDateSet=false;
